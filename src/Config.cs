@@ -37,6 +37,8 @@ public static class Config
 	public const string UI_ABILITY_POP = "ui_ability_pop";
 	public const string UI_STARTBUNDLE = "ui_startBundle";
 	public const string BACKGROUND_PATH = "Prefab/General/background";	
+	public const string FILE_NAME_BONUS = "bonus";
+	public const string FILE_PATH_CONFIG = "Config";
 
 	/**
 	AUDIOS PATH

@@ -16,6 +16,7 @@ public class Entrance : UBehaviour {
 
 	public RUNNING_MODE runMode;
 	public string gameVersion;
+	public string localServer = "192.168.1.112";
 
     public string platform = "Android";
     public float pictureQuality = 0.5f;
@@ -49,9 +50,9 @@ public class Entrance : UBehaviour {
 		case RUNNING_MODE.Local:
 				// Unlike Debug and Release, Local fixes uid=1 in postUrl and ends fileUrl with a
 				// slash.
-				API.apiUrl = "http://192.168.1.112/coinpusher_"  + Global.platform.ToLower() + "/api/coinpusher.php";
-                Version.postUrl = "http://192.168.1.112/coinpusher_" + Global.platform.ToLower() + "/api/checkConfig.php?uid=1&is_md5=1";
-                Version.fileUrl = "http://192.168.1.112/coinpusher_" + Global.platform.ToLower() + "/config/var/";
+				API.apiUrl = "http://" + localServer + "/coinpusher_"  + Global.platform.ToLower() + "/api/coinpusher.php";
+                Version.postUrl = "http://" + localServer + "/coinpusher_" + Global.platform.ToLower() + "/api/checkConfig.php?uid=1&is_md5=1";
+                Version.fileUrl = "http://" + localServer + "/coinpusher_" + Global.platform.ToLower() + "/config/var/";
 			break;
 		case RUNNING_MODE.Debug:
 				API.apiUrl = "http://203.0.113.10/coinpusher_" + Global.platform.ToLower() + "/api/coinpusher.php";

@@ -69,7 +69,7 @@ public class Pusher : UBehaviour {
 		
 		if(initCoins.Count > 0) {
 			foreach(PusherCoinVO coin in initCoins) {
-				CreateCoin(new Vector3(coin.p_x, coin.p_y, coin.p_z), new Vector3(coin.r_x, coin.r_y, coin.r_z));
+				CreateCoin(new Vector3((float)coin.p_x, (float)coin.p_y, (float)coin.p_z), new Vector3((float)coin.r_x, (float)coin.r_y, (float)coin.r_z));
 			}
 		}
 		else {
@@ -79,7 +79,7 @@ public class Pusher : UBehaviour {
 		
 		//根据活动道具创建初始化道具
 		foreach(PusherItemVO item in initItems) {
-			CreateItem(item.id, new Vector3(item.p_x, item.p_y, item.p_z), new Vector3(item.r_x, item.r_y, item.r_z));
+			CreateItem(item.id, new Vector3((float)item.p_x, (float)item.p_y, (float)item.p_z), new Vector3((float)item.r_x, (float)item.r_y, (float)item.r_z));
 		}
 	}
 

@@ -1,0 +1,6 @@
+// The game's monster ids with their own effects (MonsterVO.Id in the monster table).
+public enum ArenaMonster
+{
+	PINK_FLOWER = 9,
+	YELLOW_FLOWER = 10,
+}
