@@ -159,8 +159,8 @@ namespace UnityEngine
 		{
 			Engine.timers.Add(new Engine.Timer { owner = this, name = methodName, due = Engine.now + time, rate = repeatRate });
 		}
-		public void CancelInvoke() { Engine.timers.RemoveAll(t => t.owner == this); }
-		public void CancelInvoke(string methodName) { Engine.timers.RemoveAll(t => t.owner == this && t.name == methodName); }
+		public void CancelInvoke() { Engine.timers.RemoveAll(t => ReferenceEquals(t.owner, this)); }
+		public void CancelInvoke(string methodName) { Engine.timers.RemoveAll(t => ReferenceEquals(t.owner, this) && t.name == methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

@@ -175,7 +175,7 @@ namespace UnityEngine
 				if (mb.isOn) { mb.isOn = false; Call(mb, "OnDisable"); }
 				if (mb.awoken) Call(mb, "OnDestroy");
 				StopCoroutines(mb, null);
-				timers.RemoveAll(t => t.owner == mb);
+				timers.RemoveAll(t => ReferenceEquals(t.owner, mb));
 			}
 			c.destroyed = true;
 		}
@@ -195,7 +195,7 @@ namespace UnityEngine
 		}
 		internal static void StopCoroutines(MonoBehaviour mb, string name)
 		{
-			foreach (Coroutine c in coroutines) if (c.owner == mb && (name == null || c.name == name)) c.done = true;
+			foreach (Coroutine c in coroutines) if (ReferenceEquals(c.owner, mb) && (name == null || c.name == name)) c.done = true;
 		}
 
 		/// <summary>Every component's method of that name, private too (an IEnumerator one starts a coroutine); false when none has it.</summary>
