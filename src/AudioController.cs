@@ -47,15 +47,21 @@ public class AudioController : UBehaviour
 	}
 
 	/// <summary>
-	/// Remembers the music and plays it, or stops the music while it is switched off.
+	/// Switches to the named music (kept playing when it already is), or stops the music while it is switched off.
 	/// </summary>
 	private void PlayMusic(string name)
 	{
+		bool change = name != musicName;
 		musicName = name;
-		music.Stop();
 		if (Global.UserData != null && !Global.UserData.openMainMusic)
-			return;
-		music.clip = Load(name);
+			music.Stop();
+		else if (change || !music.isPlaying)
+			StartMusic();
+	}
+
+	private void StartMusic()
+	{
+		music.clip = Load(musicName);
 		music.Play();
 	}
 
@@ -67,10 +73,7 @@ public class AudioController : UBehaviour
 	private void _OnSetMusic(object data)
 	{
 		if ((bool)data)
-		{
-			music.clip = Load(musicName);
-			music.Play();
-		}
+			StartMusic();
 		else
 			music.Stop();
 	}

@@ -40,7 +40,7 @@ public class UIWelcomeView : UIBase {
 	{
 		base.Open();
         //如果没有可恢复的金币并且用户金币已达到恢复上限
-		if( count1 == 0 && Global.UserData.coin >= count2 )
+		if( count1 == 0 && Global.UserData.coin >= count4 )
 		{
 			info1.text = "You already have more coins than the Coin Regeneration Limit";
 		}

@@ -78,7 +78,7 @@ static class Program
 		BootManager.SuccessCallback = delegate
 		{
 			Engine.Print("bundles: ready");
-			UnityEngine.Object asset = ResManager.getObject("BundleSample", true);
+			UnityEngine.Object asset = ResManager.getObject("Coin", true);
 			Engine.Print("asset: " + (asset == null ? "not found" : asset.name));
 		};
 		BootManager.ErrorCallback = delegate(string msg) { Engine.Print("bundles: error " + msg); };
@@ -144,7 +144,7 @@ static class Program
 		throw new Exception("no active object " + path);
 	}
 
-	/// <summary>Prints the active objects under PATH (all when none) with their label texts and sprite names.</summary>
+	/// <summary>Prints the active objects under PATH (all when none) with their label texts, sprite names and bar values; a disabled sprite is marked hidden.</summary>
 	static void Show(string path)
 	{
 		IEnumerable<Transform> roots = path == null ? Engine.Roots.ToList().Select(r => r.transform) : new[] { Find(path).transform };
@@ -155,6 +155,11 @@ static class Program
 			Dictionary<GameObject, UISprite> sprites = new Dictionary<GameObject, UISprite>();
 			foreach (UILabel l in root.GetComponentsInChildren<UILabel>()) labels[l.gameObject] = l;
 			foreach (UISprite sp in root.GetComponentsInChildren<UISprite>()) sprites[sp.gameObject] = sp;
+			Dictionary<GameObject, string> tkSprites = new Dictionary<GameObject, string>();
+			foreach (tk2dBaseSprite ts in root.GetComponentsInChildren<tk2dBaseSprite>()) tkSprites[ts.gameObject] = ts.CurrentSprite.name;
+			Dictionary<GameObject, float> bars = new Dictionary<GameObject, float>();
+			foreach (UISlider sl in root.GetComponentsInChildren<UISlider>()) bars[sl.gameObject] = sl.sliderValue;
+			foreach (tk2dProgressBar pb in root.GetComponentsInChildren<tk2dProgressBar>()) bars[pb.gameObject] = pb.Value;
 			foreach (Transform t in Walk(root).Where(x => x.gameObject.activeInHierarchy))
 			{
 				string s = PathOf(t);
@@ -162,6 +167,11 @@ static class Program
 				UISprite sprite;
 				if (labels.TryGetValue(t.gameObject, out label) && !string.IsNullOrEmpty(label.text)) s += " label=\"" + label.text + "\"";
 				if (sprites.TryGetValue(t.gameObject, out sprite) && !string.IsNullOrEmpty(sprite.spriteName)) s += " sprite=" + sprite.spriteName;
+				if (sprite != null && !sprite.enabled) s += " hidden";
+				string tkName;
+				if (tkSprites.TryGetValue(t.gameObject, out tkName) && !string.IsNullOrEmpty(tkName)) s += " sprite=" + tkName;
+				float bar;
+				if (bars.TryGetValue(t.gameObject, out bar)) s += " value=" + bar.ToString("0.##", CultureInfo.InvariantCulture);
 				Engine.Print(s);
 			}
 		}

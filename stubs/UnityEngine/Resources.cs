@@ -130,7 +130,14 @@ namespace UnityEngine
 			PropertyInfo p = f == null ? c.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public) : null;
 			Type t = f != null ? f.FieldType : p != null && p.CanWrite ? p.PropertyType : null;
 			if (t == null) return;
-			object value = t.IsEnum ? Enum.Parse(t, raw.ToString()) : Convert.ChangeType(raw, t, CultureInfo.InvariantCulture);
+			object value;
+			if (v.IsString && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
+			{
+				// A reference given as a child path: the inspector pointing at that child.
+				Transform child = c.transform.FindChild((string)raw);
+				value = t == typeof(GameObject) ? child.gameObject : (object)child.GetComponent(t);
+			}
+			else value = t.IsEnum ? Enum.Parse(t, raw.ToString()) : Convert.ChangeType(raw, t, CultureInfo.InvariantCulture);
 			if (f != null) f.SetValue(c, value);
 			else p.SetValue(c, value);
 		}
