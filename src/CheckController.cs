@@ -9,10 +9,9 @@ using P31;
 public class CheckController : UBehaviour 
 {
 	// Use this for initialization
-	void Start () 
+	void Awake () 
 	{
-		// Listeners are registered in Start, so events sent before this object's Start are not
-		// seen.
+		// Listeners are registered in Awake, as GameController adds this, so its game_start is seen.
 		Init();
 
 		int count = 0;
