@@ -58,7 +58,7 @@ namespace GameServer
 		public void Stop()
 		{
 			listener.Close();
-			thread.Join();
+			thread?.Join();
 		}
 
 		void Loop()
