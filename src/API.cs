@@ -1,8 +1,10 @@
-// The game's server call: one POST form (uid, mod, act, data) to apiUrl per call, its reply handed to the delegate.
 using UnityEngine;
 using System.Collections;
 using LitJson;
 
+/// <summary>
+/// The game's server call: one POST form (uid, mod, act, data) to apiUrl per call, its reply handed to the delegate.
+/// </summary>
 public class API : MonoBehaviour
 {
 	public static string apiUrl;

@@ -1,4 +1,6 @@
-// The game's monster ids with their own effects (MonsterVO.Id in the monster table).
+/// <summary>
+/// The game's monster ids with their own effects (MonsterVO.Id in the monster table).
+/// </summary>
 public enum ArenaMonster
 {
 	PINK_FLOWER = 9,

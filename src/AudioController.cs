@@ -1,6 +1,8 @@
-// The game's sound player: the looping background music and one-shot sound effects, switched by the settings.
 using UnityEngine;
 
+/// <summary>
+/// The game's sound player: the looping background music and one-shot sound effects, switched by the settings.
+/// </summary>
 public class AudioController : UBehaviour
 {
 	public static AudioController Instance { get; private set; }

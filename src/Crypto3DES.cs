@@ -1,8 +1,10 @@
-// The game's save encryption: TripleDES (CBC) of the save text, as Base64.
 using System;
 using System.Text;
 using System.Security.Cryptography;
 
+/// <summary>
+/// The game's save encryption: TripleDES (CBC) of the save text, as Base64.
+/// </summary>
 public static class Crypto3DES
 {
 	private static readonly byte[] key = Encoding.ASCII.GetBytes("CoinPusherSaveKey3DES24b");

@@ -1,7 +1,9 @@
-// The game's prefab loader: instances of the prefabs under Resources/Prefab (through ResManager), with a pool of given-back instances.
 using UnityEngine;
 using System.Collections.Generic;
 
+/// <summary>
+/// The game's prefab loader: instances of the prefabs under Resources/Prefab (through ResManager), with a pool of given-back instances.
+/// </summary>
 public class ResourceLoader
 {
 	private static ResourceLoader instance;

@@ -1,4 +1,6 @@
-// The game's monster kinds (MonsterVO.Type).
+/// <summary>
+/// The game's monster kinds (MonsterVO.Type).
+/// </summary>
 public enum SlotType
 {
 	MONSTER = 1,

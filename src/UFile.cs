@@ -1,7 +1,9 @@
-// The game's file access: downloaded config tables, the user save and an error log, all under Application.persistentDataPath.
 using UnityEngine;
 using System.IO;
 
+/// <summary>
+/// The game's file access: downloaded config tables, the user save and an error log, all under Application.persistentDataPath.
+/// </summary>
 public static class UFile
 {
 	/// <summary>

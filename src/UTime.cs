@@ -1,6 +1,8 @@
-// The game's date and time helpers.
 using System;
 
+/// <summary>
+/// The game's date and time helpers.
+/// </summary>
 public static class UTime
 {
 	/// <summary>

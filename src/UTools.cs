@@ -1,7 +1,9 @@
-// The game's small helpers: list lookups, number lists and the device's user id.
 using UnityEngine;
 using System.Collections.Generic;
 
+/// <summary>
+/// The game's small helpers: list lookups, number lists and the device's user id.
+/// </summary>
 public static class UTools
 {
 	public static bool InArray(int value, List<int> list)

@@ -1,10 +1,12 @@
-// The game's config update: fetch each table's MD5 from postUrl, download the changed tables from fileUrl into the persistent Config folder.
 using UnityEngine;
 using System.Collections;
 using System.IO;
 using System.Security.Cryptography;
 using LitJson;
 
+/// <summary>
+/// The game's config update: fetch each table's MD5 from postUrl, download the changed tables from fileUrl into the persistent Config folder.
+/// </summary>
 public class Version : MonoBehaviour
 {
 	public static string postUrl;
