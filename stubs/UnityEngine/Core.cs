@@ -68,7 +68,6 @@ namespace UnityEngine
 			set { if (this is Component c) c.m_go.m_name = value; else m_name = value; }
 		}
 
-		public int GetInstanceID() { return id; }
 		public override int GetHashCode() { return id; }
 		public override bool Equals(object other) { return other == null ? destroyed : other is Object o && this == o; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -351,8 +350,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
 		public Quaternion localRotation { get { return lr; } set { lr = value; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
 		Vector3 lossy { get { return m_parent == null ? ls : Vector3.Scale(m_parent.lossy, ls); } }
 
@@ -405,7 +402,6 @@ namespace UnityEngine
 			return children[index];
 		}
 		public Transform FindChild(string name) { return Child(name, true); }
-		public Transform Find(string name) { return Child(name, true); }
 
 		/// <summary>Follows a path "a/b"; on a placeholder (when supplying) a missing child is made blank.</summary>
 		internal Transform Child(string path, bool supply)

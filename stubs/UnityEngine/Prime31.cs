@@ -1,5 +1,5 @@
 // Stand-in for the Prime31 Google In-App Billing plug-in (GoogleIAB, GoogleIABManager, GooglePurchase,
-// GoogleSkuInfo). Billing is supported, nothing is ever paid: a purchase fails unless a test allowed it.
+// GoogleSkuInfo). Billing is supported, nothing is ever paid: every purchase fails, and nothing is owned.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,16 +9,6 @@ namespace P31 { static class Marker {} }
 
 public static class GoogleIAB
 {
-	static readonly List<GooglePurchase> _owned = new List<GooglePurchase>();
-	static string _testPurchase;
-	static int _orders;
-
-	/// <summary>Test-only (the Player never calls it): the next purchaseProduct of productId succeeds and the product is then owned.</summary>
-	public static void SetTestPurchase(string productId)
-	{
-		_testPurchase = productId;
-	}
-
 	/// <summary>The key is ignored: no key is made or checked.</summary>
 	public static void init(string publicKey)
 	{
@@ -40,7 +30,7 @@ public static class GoogleIAB
 	public static void queryInventory(string[] skus)
 	{
 		Engine.Print("[billing] query inventory: " + string.Join(", ", skus));
-		List<GooglePurchase> purchases = new List<GooglePurchase>(_owned);
+		List<GooglePurchase> purchases = new List<GooglePurchase>();
 		List<GoogleSkuInfo> infos = new List<GoogleSkuInfo>();
 		foreach (string sku in skus)
 			infos.Add(new GoogleSkuInfo { productId = sku, title = sku, price = "", type = "inapp" });
@@ -55,30 +45,13 @@ public static class GoogleIAB
 	public static void purchaseProduct(string sku, string developerPayload)
 	{
 		Engine.Print("[billing] purchase " + sku);
-		if (sku != _testPurchase)
-		{
-			GoogleIABManager.Later(() => GoogleIABManager.RaisePurchaseFailed("Purchase of " + sku + " failed: not paid"));
-			return;
-		}
-		_testPurchase = null;
-		_orders++;
-		GooglePurchase p = new GooglePurchase { productId = sku, orderId = "test-order-" + _orders, purchaseToken = "test-token-" + _orders,
-			signature = "", purchaseState = GooglePurchase.GooglePurchaseState.Purchased, purchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() };
-		_owned.Add(p);
-		GoogleIABManager.Later(() => GoogleIABManager.RaisePurchased(p));
+		GoogleIABManager.Later(() => GoogleIABManager.RaisePurchaseFailed("Purchase of " + sku + " failed: not paid"));
 	}
 
 	public static void consumeProduct(string sku)
 	{
 		Engine.Print("[billing] consume " + sku);
-		GooglePurchase p = _owned.Find(o => o.productId == sku);
-		if (p == null)
-		{
-			GoogleIABManager.Later(() => GoogleIABManager.RaiseConsumeFailed("Consume of " + sku + " failed: not owned"));
-			return;
-		}
-		_owned.Remove(p);
-		GoogleIABManager.Later(() => GoogleIABManager.RaiseConsumed(p));
+		GoogleIABManager.Later(() => GoogleIABManager.RaiseConsumeFailed("Consume of " + sku + " failed: not owned"));
 	}
 
 	public static void consumeProducts(string[] skus)
@@ -120,9 +93,7 @@ public class GoogleIABManager : MonoBehaviour
 
 	internal static void RaiseBillingSupported() { billingSupportedEvent?.Invoke(); }
 	internal static void RaiseInventory(List<GooglePurchase> p, List<GoogleSkuInfo> s) { queryInventorySucceededEvent?.Invoke(p, s); }
-	internal static void RaisePurchased(GooglePurchase p) { purchaseSucceededEvent?.Invoke(p); }
 	internal static void RaisePurchaseFailed(string error) { purchaseFailedEvent?.Invoke(error); }
-	internal static void RaiseConsumed(GooglePurchase p) { consumePurchaseSucceededEvent?.Invoke(p); }
 	internal static void RaiseConsumeFailed(string error) { consumePurchaseFailedEvent?.Invoke(error); }
 }
 

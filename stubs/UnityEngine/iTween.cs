@@ -160,7 +160,7 @@ public class iTween : MonoBehaviour
 	}
 
 	/// <summary>The alpha iTween.FadeTo/FadeFrom left on the object (1 when never faded).</summary>
-	public static float GetAlpha(GameObject target)
+	static float GetAlpha(GameObject target)
 	{
 		float a;
 		return alphas.TryGetValue(target, out a) ? a : 1f;

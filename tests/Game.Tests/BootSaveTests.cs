@@ -39,10 +39,9 @@ namespace Game.Tests
 			using (var h = new Harness())
 			{
 				h.Play(Harness.Boot);
-				string f = Path.Combine(h.Data, "User.json");
-				File.WriteAllText(f, Crypto3DES.Encrypt3DES(Crypto3DES.Decrypt3DES(File.ReadAllText(f)).Replace("\"coin\":50,", "\"coin\":1234,")));
+				h.Save(h.Saved().Replace("\"coin\":50,", "\"coin\":1234,"));
 				h.Play(Harness.Boot); // uploads it
-				File.Delete(f);
+				File.Delete(h.SaveFile);
 				string o = h.Play("wait 1\nclick UI_UICover/backgroundObject\nwait 3\nshow UI_UIConfirm\nclick UI_UIConfirm/" + button + "\nwait 8\n" + Hud);
 				Assert.Contains("download latest saved data from server", o);
 				Assert.Contains("userCoin label=\"" + coin + "\"", o);
@@ -55,9 +54,8 @@ namespace Game.Tests
 			using (var h = new Harness())
 			{
 				Assert.Contains("[app] quit", h.Play(Harness.Boot + "key Escape\nwait 1\nclick UI_UIConfirmExit/okObject\nwait 1\n"));
-				string save = File.ReadAllText(Path.Combine(h.Data, "User.json"));
-				Assert.Contains("\"loginTimes\":1", Crypto3DES.Decrypt3DES(save));
-				Assert.DoesNotContain("loginTimes", save);
+				Assert.Contains("\"loginTimes\":1", h.Saved());
+				Assert.DoesNotContain("loginTimes", File.ReadAllText(h.SaveFile));
 				Assert.True((int)h.Server.Users[Uid(h)]["totalOnlineTime"] > 8); // the exit's upload, not the one at 2 s
 				h.Play(Harness.Boot);
 				Assert.Equal(2, (int)h.Server.Users[Uid(h)]["loginTimes"]);
@@ -101,7 +99,7 @@ namespace Game.Tests
 		{
 			using (var h = new Harness())
 			{
-				File.WriteAllText(Path.Combine(h.Data, "User.json"), "not a save");
+				File.WriteAllText(h.SaveFile, "not a save");
 				string o = h.Play(Harness.Boot + Hud);
 				Assert.Contains("userLevel label=\"1\"", o);
 				Assert.Contains("userCoin label=\"50\"", o);

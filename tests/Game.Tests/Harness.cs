@@ -42,6 +42,13 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The save the game reads at start, written as the game writes it (3DES); fields not given keep a new user's values.</summary>
+		public void Save(string json) { File.WriteAllText(SaveFile, Crypto3DES.Encrypt3DES(json)); }
+
+		public string Saved() { return Crypto3DES.Decrypt3DES(File.ReadAllText(SaveFile)); }
+
+		public string SaveFile { get { return Path.Combine(Data, "User.json"); } }
+
 		/// <summary>The boot every game test starts with: tap the cover, load, let the cover leave.</summary>
 		public const string Boot = "wait 1\nclick UI_UICover/backgroundObject\nwait 8\n";
 

@@ -15,12 +15,7 @@ namespace Game.Tests
 		/// <summary>Writes the encrypted save the game reads at start (fields not given keep a new user's values).</summary>
 		static void Save(Harness h, string fields)
 		{
-			File.WriteAllText(Path.Combine(h.Data, "User.json"), Crypto3DES.Encrypt3DES("{\"loginTimes\":0," + fields + "}"));
-		}
-
-		static string Saved(Harness h)
-		{
-			return Crypto3DES.Decrypt3DES(File.ReadAllText(Path.Combine(h.Data, "User.json")));
+			h.Save("{\"loginTimes\":0," + fields + "}");
 		}
 
 		[Fact]
@@ -64,7 +59,7 @@ namespace Game.Tests
 				Assert.Contains("soundSetObject/Off", after);
 				Assert.Contains("userCoin label=\"51\"", after);
 				Assert.DoesNotContain("[audio] play", after);
-				string save = Saved(h);
+				string save = h.Saved();
 				Assert.Contains("\"openMainMusic\":false", save);
 				Assert.Contains("\"openSoundEffect\":false", save);
 			}
@@ -109,7 +104,7 @@ namespace Game.Tests
 			{
 				Save(h, fields);
 				h.Play(Play + action + "wait 60\n");
-				Assert.Contains("\"completeCheckList\":\"" + recorded + "\"", Saved(h));
+				Assert.Contains("\"completeCheckList\":\"" + recorded + "\"", h.Saved());
 			}
 		}
 	}

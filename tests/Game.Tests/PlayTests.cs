@@ -16,7 +16,7 @@ namespace Game.Tests
 		static Harness Saved(string f)
 		{
 			var h = new Harness();
-			File.WriteAllText(Path.Combine(h.Data, "User.json"), Crypto3DES.Encrypt3DES("{" + f + "}"));
+			h.Save("{" + f + "}");
 			return h;
 		}
 

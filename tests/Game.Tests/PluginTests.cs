@@ -159,7 +159,7 @@ namespace Game.Tests
 			using (var h = new Harness())
 			{
 				if (level > 0)
-					File.WriteAllText(h.Data + "/User.json", Crypto3DES.Encrypt3DES("{\"level\":" + level + ",\"loginTimes\":1}"));
+					h.Save("{\"level\":" + level + ",\"loginTimes\":1}");
 				while (DateTime.UtcNow.Minute == 59 && DateTime.UtcNow.Second > 50) Thread.Sleep(1000);
 				int offset = ((hour - DateTime.UtcNow.Hour) % 24 + 36) % 24 - 12;
 				Match m = Regex.Match(Run(Harness.Boot, "Etc/GMT" + (-offset).ToString("+0;-0"), AppContext.BaseDirectory + "Player.dll",

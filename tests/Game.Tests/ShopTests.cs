@@ -11,7 +11,7 @@ namespace Game.Tests
 		/// <summary>Runs the script after boot, from the given save (null: a new device).</summary>
 		static string Play(Harness h, string save, string script)
 		{
-			if (save != null) File.WriteAllText(Path.Combine(h.Data, "User.json"), Crypto3DES.Encrypt3DES(save));
+			if (save != null) h.Save(save);
 			return h.Play(Harness.Boot + script);
 		}
 

@@ -13,7 +13,7 @@ namespace Game.Tests
 
 		/// <summary>The save (3DES, as the game writes it): these fields over a new user's.</summary>
 		static void Save(Harness h, string fields) =>
-			File.WriteAllText(Path.Combine(h.Data, "User.json"), Crypto3DES.Encrypt3DES("{\"buyBundle\":1," + fields + "}"));
+			h.Save("{\"buyBundle\":1," + fields + "}");
 
 		/// <summary>Server down: the game plays on its cached tables, here with field 1 on row id, 0 elsewhere.</summary>
 		static void Force(Harness h, string table, string field, int id, string drops = null)
@@ -73,7 +73,7 @@ namespace Game.Tests
 				Assert.Contains("Active/UI_UIDailyFortune/freeObject", o);
 				Assert.Contains("Top Prize in\u00A04\u00A0spins", o);
 				Assert.Single(h.Server.CashPurchases);
-				JsonNode u = JsonNode.Parse(Crypto3DES.Decrypt3DES(File.ReadAllText(Path.Combine(h.Data, "User.json"))));
+				JsonNode u = JsonNode.Parse(h.Saved());
 				Assert.True((int)u["coin"] > 100 || (int)u["cash"] > 0 || u["userItems"].AsArray().Count > 0, "no prize");
 			}
 		}
