@@ -513,9 +513,9 @@ public static class GameConfig
 
     public static LevelVO GetLevelById(int id)
     {
-        // Ids above 99 are clamped to 99, so level 150 returns the row with Id 99. Ids below 1 are
-        // not clamped and must exist in the table.
-        id = id > 99 ? 99 : id;
+        // Ids above 150, the game's level cap, are clamped to 150. Ids below 1 are not clamped and
+        // must exist in the table.
+        id = id > 150 ? 150 : id;
         return LevelList.Where(level => level.Id == id).First();
     }
 

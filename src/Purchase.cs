@@ -243,10 +243,6 @@ public class Purchase:UBehaviour
 				Global.UserData.buyBundle ++;
 				break;
 		}
-		if(callback != null)
-		{
-			callback(0);			
-		}
 		SendEvent("update_user_info");
 		SendEvent("save_user_data");
 	}

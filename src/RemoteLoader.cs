@@ -144,6 +144,7 @@ public class RemoteLoader : MonoBehaviour
         // Either callback is invoked without a null check, so both must be set before load is
         // called.
         yield return _net;
+        stop();
         if (_net.isDone && _net.error == null)
         {
             switch (_type)
@@ -180,7 +181,6 @@ public class RemoteLoader : MonoBehaviour
             ErrorCallback(msg);
         }
 
-        stop();
         // With autoRecycle off, the owner has to call destroy() itself, as BundleManager does.
         if (autoRecycle)
         {

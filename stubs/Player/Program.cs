@@ -62,8 +62,13 @@ static class Program
 		entrance.localServer = server;
 		entrance.platform = "Android";
 		entrance.gameCamera = new GameObject("GameCamera").AddComponent<Camera>();
+		// Above the board looking down on it, the monsters toward the top of the screen.
+		entrance.gameCamera.transform.position = new Vector3(0, 14, -4);
+		entrance.gameCamera.transform.rotation = Quaternion.Euler(90, 0, 0);
 		entrance.guiCamera = guiCamera;
 		entrance.backgroundCamera = new GameObject("BackgroundCamera").AddComponent<Camera>();
+		// What a missed arrow touches (BulletView).
+		new GameObject("dropPanel").AddComponent<BoxCollider>();
 	}
 
 	static void BuildIab()
@@ -99,7 +104,14 @@ static class Program
 		switch (w[0])
 		{
 			case "tap": Input.Tap(new Vector2(F(w[1]), F(w[2]))); Engine.Step(); break;
-			case "click": Find(rest).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); Engine.Step(); break;
+			case "click":
+				int n;
+				if (w.Length > 2 && int.TryParse(w[w.Length - 1], out n)) rest = rest.Remove(rest.LastIndexOf(' ')).Trim();
+				else n = 1;
+				Find(rest, n).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Engine.Step();
+				break;
+			case "slide": Find(w[1]).GetComponent<UISlider>().sliderValue = F(w[2]); Engine.Step(); break;
 			case "button": GUI.Press(rest.Trim('"')); Engine.Step(); break;
 			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); Engine.Step(); break;
 			case "wait": Engine.Run(F(w[1])); break;
@@ -133,13 +145,13 @@ static class Program
 		return Engine.Roots.ToList().SelectMany(r => Walk(r.transform)).Where(t => t.gameObject.activeInHierarchy);
 	}
 
-	/// <summary>The active object whose path is PATH or ends with "/PATH".</summary>
-	static GameObject Find(string path)
+	/// <summary>The nth (from 1) active object whose path is PATH or ends with "/PATH".</summary>
+	static GameObject Find(string path, int nth = 1)
 	{
 		foreach (Transform t in Active())
 		{
 			string p = PathOf(t);
-			if (p == path || p.EndsWith("/" + path)) return t.gameObject;
+			if ((p == path || p.EndsWith("/" + path)) && --nth == 0) return t.gameObject;
 		}
 		throw new Exception("no active object " + path);
 	}

@@ -351,7 +351,7 @@ namespace UnityEngine
 		public Quaternion localRotation { get { return lr; } set { lr = value; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
 
-		Vector3 lossy { get { return m_parent == null ? ls : Vector3.Scale(m_parent.lossy, ls); } }
+		internal Vector3 lossy { get { return m_parent == null ? ls : Vector3.Scale(m_parent.lossy, ls); } }
 
 		public Vector3 position
 		{

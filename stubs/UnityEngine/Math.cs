@@ -1,6 +1,7 @@
 // Stand-in for Unity 4's value types and maths: Vector2/3, Quaternion, Color, Rect, Mathf, Random,
-// AnimationCurve, Ray/RaycastHit/Physics (no physics: a raycast finds nothing), Space, ForceMode.
+// AnimationCurve, Ray/RaycastHit/Physics (no simulation: a raycast hits the live colliders' boxes), Space, ForceMode.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 
 namespace UnityEngine
@@ -41,9 +42,6 @@ namespace UnityEngine
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => (float)Math.Sqrt(sqrMagnitude);
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize() => this = normalized;
-		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
@@ -106,28 +104,6 @@ namespace UnityEngine
 		{
 			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-		}
-		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float s = Dot(a, b) < 0 ? -1 : 1;
-			return Norm(new Quaternion(a.x + (s * b.x - a.x) * t, a.y + (s * b.y - a.y) * t, a.z + (s * b.z - a.z) * t, a.w + (s * b.w - a.w) * t));
-		}
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float d = Dot(a, b);
-			if (d < 0) { d = -d; b = new Quaternion(-b.x, -b.y, -b.z, -b.w); }
-			if (d > 0.9995f) return Lerp(a, b, t);
-			double th = Math.Acos(d), sn = Math.Sin(th);
-			float ka = (float)(Math.Sin((1 - t) * th) / sn), kb = (float)(Math.Sin(t * th) / sn);
-			return new Quaternion(a.x * ka + b.x * kb, a.y * ka + b.y * kb, a.z * ka + b.z * kb, a.w * ka + b.w * kb);
-		}
-		static Quaternion Norm(Quaternion q)
-		{
-			float m = (float)Math.Sqrt(Dot(q, q));
-			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 		public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
 			a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -224,10 +200,41 @@ namespace UnityEngine
 		public Transform transform => collider != null ? collider.transform : null;
 	}
 
-	/// <summary>No physics simulation: nothing is ever hit.</summary>
+	/// <summary>No physics simulation: a ray hits each live collider taken as a box at its transform (BoxCollider.size, a unit box for the others, scaled).</summary>
 	public static class Physics
 	{
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) => new RaycastHit[0];
+		public static RaycastHit[] RaycastAll(Ray ray, float distance)
+		{
+			List<RaycastHit> hits = new List<RaycastHit>();
+			foreach (GameObject root in Engine.Roots.ToArray())
+				foreach (Collider c in root.GetComponentsInChildren<Collider>())
+					if (!c.destroyed && Hits(c, ray, distance)) hits.Add(new RaycastHit { collider = c });
+			return hits.ToArray();
+		}
+
+		/// <summary>The slab test in the collider's own axes.</summary>
+		static bool Hits(Collider c, Ray ray, float distance)
+		{
+			Transform t = c.transform;
+			Quaternion inv = Quaternion.Inverse(t.rotation);
+			Vector3 o = inv * (ray.origin - t.position), d = inv * ray.direction;
+			Vector3 h = Vector3.Scale(c is BoxCollider box ? box.size : Vector3.one, t.lossy) / 2;
+			float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, hs = { Math.Abs(h.x), Math.Abs(h.y), Math.Abs(h.z) };
+			float near = 0, far = distance;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Math.Abs(ds[i]) < 1e-6f)
+				{
+					if (Math.Abs(os[i]) > hs[i]) return false;
+					continue;
+				}
+				float a = (-hs[i] - os[i]) / ds[i], b = (hs[i] - os[i]) / ds[i];
+				near = Math.Max(near, Math.Min(a, b));
+				far = Math.Min(far, Math.Max(a, b));
+				if (near > far) return false;
+			}
+			return true;
+		}
 	}
 
 	public enum Space { World = 0, Self = 1 }

@@ -130,8 +130,6 @@ public abstract class UITweener : MonoBehaviour
 	bool mStarted;
 	float mStartTime, mFactor, mDirection = 1f;
 
-	public float tweenFactor { get { return mFactor; } }
-
 	void Update()
 	{
 		if (!mStarted) { mStarted = true; mStartTime = Time.time + delay; }

@@ -103,7 +103,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop, mute;
-		public float volume = 1f;
 		int playFrame = -1;
 		public bool isPlaying => clip != null && playFrame >= 0 && (loop || Time.frameCount == playFrame);
 
@@ -112,10 +111,6 @@ namespace UnityEngine
 			if (clip == null) return;
 			playFrame = Time.frameCount;
 			if (!mute) Engine.Print("[audio] play " + clip.name + (loop ? " (loop)" : ""));
-		}
-		public void PlayOneShot(AudioClip clip)
-		{
-			if (!mute) Engine.Print("[audio] play " + clip.name);
 		}
 		public void Stop()
 		{

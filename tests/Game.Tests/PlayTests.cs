@@ -29,10 +29,12 @@ namespace Game.Tests
 		{
 			using (var h = new Harness())
 			{
-				string o = h.Play(Start + "tap 360 300\nwait 0.1\nshow Prefab_Bullet_bullet_1\nshow UI_UIMain\nwait 4\nshow UI_UIMain\n");
+				string o = h.Play(Start + "tap 360 300\nwait 0.1\nshow Prefab_Bullet_bullet_1\nshow UI_UIMain\nwait 4\nshow UI_UIMain\n"
+					+ "trigger Prefab_Bullet_bullet_1 dropPanel\nkey Escape\nwait 1\nclick UI_UIConfirmExit/okObject\nwait 1\n");
 				Assert.Matches("\nPrefab_Bullet_bullet_1\n(.|\n)*userCoin label=\"49\"", o);
 				Assert.Contains("clipObject/4 hidden", o);
 				Assert.DoesNotContain("hidden", Last(o));
+				Assert.Contains("\"currentMissBullet\":1,\"totalMissBullet\":1", h.Saved());
 			}
 		}
 
@@ -111,14 +113,15 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(15, "0.29")]
-		[InlineData(40, "1")]
-		public void LevelUpCarriesXpOverOneLevelACoin(int xp, string bar)
+		[InlineData(1, 15, "0.29")]
+		[InlineData(1, 40, "1")]
+		[InlineData(100, 10850, "0")]
+		public void LevelUpCarriesXpOverOneLevelACoin(int level, int xp, string bar)
 		{
-			using (var h = Saved("\"xp\":" + xp))
+			using (var h = Saved("\"level\":" + level + ",\"xp\":" + xp))
 			{
 				string o = h.Play(Start + "move container_coin/Coin_Coin 0 -1 -6\nwait 0.5\nshow UI_UIMain\n");
-				Assert.Contains("userLevel label=\"2\"", o);
+				Assert.Contains("userLevel label=\"" + (level + 1) + "\"", o);
 				Assert.Contains("userExp value=" + bar + "\n", o);
 			}
 		}

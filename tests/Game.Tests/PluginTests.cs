@@ -37,8 +37,8 @@ namespace Game.Tests
 			using (var h = new Harness())
 			{
 				string o = h.Play(Harness.Boot + "wait 600\n");
-				Assert.Matches(InOrder("all pending cancelled", "Angry Coins: Your coins are waiting!"), o);
-				Assert.Equal(2, Regex.Matches(o, "Angry Coins").Count);
+				Assert.Matches(InOrder("all pending cancelled", Config.APPNAME + ": Your coins are waiting!"), o);
+				Assert.Equal(2, Regex.Matches(o, Config.APPNAME).Count);
 			}
 		}
 
@@ -109,7 +109,11 @@ namespace Game.Tests
 		{
 			using (Rig r = new Rig())
 			{
-				Assert.Matches(InOrder("Write file to: \n" + r.Dir + "data/Bundles/prefabs.unity3d", "bundles: ready", "asset: Coin"), r.Play());
+				File.Copy(r.Dir + "served/Android/prefabs.unity3d", r.Dir + "served/Android/more.unity3d");
+				string config = r.Dir + "served/bundleConfig.xml";
+				File.WriteAllText(config, File.ReadAllText(config).Replace("<GameObject>", "<bundle name=\"more\" md5=\"1\" /><GameObject>"));
+				Assert.Matches(InOrder("Write file to: \n" + r.Dir + "data/Bundles/prefabs.unity3d", "Write file to: \n" + r.Dir + "data/Bundles/more.unity3d",
+					"bundles: ready", "asset: Coin"), r.Play());
 				r.Server.Stop();
 				Assert.Matches(InOrder("Can't get the remote config", "Using local bundle", "asset: Coin"), r.Play());
 				File.Delete(r.Dir + "player/Resources/Config/bootConfig.xml");
@@ -163,7 +167,7 @@ namespace Game.Tests
 				while (DateTime.UtcNow.Minute == 59 && DateTime.UtcNow.Second > 50) Thread.Sleep(1000);
 				int offset = ((hour - DateTime.UtcNow.Hour) % 24 + 36) % 24 - 12;
 				Match m = Regex.Match(Run(Harness.Boot, "Etc/GMT" + (-offset).ToString("+0;-0"), AppContext.BaseDirectory + "Player.dll",
-					"game", "--server", "127.0.0.1:" + h.Port, "--data", h.Data), @"Angry Coins: (.*) \(in (\d+) s");
+					"game", "--server", "127.0.0.1:" + h.Port, "--data", h.Data), Regex.Escape(Config.APPNAME) + @": (.*) \(in (\d+) s");
 				var rows = JsonNode.Parse(File.ReadAllText(Harness.Root + "/config/notification.json")).AsArray().Where(x => (int)x["Id"] >= lo && (int)x["Id"] <= hi);
 				Assert.Contains(m.Groups[1].Value, rows.Select(x => (string)x["Content"]));
 				Assert.Equal(hours * 3600, int.Parse(m.Groups[2].Value));

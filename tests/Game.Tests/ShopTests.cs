@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
@@ -20,15 +21,17 @@ namespace Game.Tests
 		{
 			using (var h = new Harness())
 			{
-				string o = Play(h, "{\"coin\":100}", Shop + "show content1Object\nclick content1Object/7000/Item\nwait 2\nshow UI_UIAlert/infoLab\n"
-					+ "click UI_UIShop/cateCoinObject\nclick content2Object/7006/Item\nclick UI_UIShop/cateBoostObject\nclick content3Object/7014/Item\nclick buyTipObject/buyBtn\n"
-					+ "show cashLab\nshow UI_UIMain/userCoin\nclick UI_UIMain/powerupObject\nwait 1\nshow skillObject/8001\n");
+				string o = Play(h, "{\"coin\":100,\"cash\":15}", Shop + "show content1Object\nclick content1Object/7000/Item\nwait 2\nshow UI_UIAlert/infoLab\n"
+					+ "click UI_UIShop/cateCoinObject\nclick content2Object/7006/Item\nclick UI_UIShop/cateBoostObject\nclick content3Object/7014/Item\nslide buyTipObject/slider 0.5\n"
+					+ "show buyTipObject\nclick buyTipObject/buyBtn\nshow cashLab\nshow UI_UIMain/userCoin\nclick UI_UIMain/powerupObject\nwait 1\nshow skillObject/8001\n");
 				Assert.Contains("7005/Item/Number label=\"x 1000 Cash\"", o);
 				Assert.Contains("[billing] purchase cash_10", o);
 				Assert.Contains("infoLab label=\"Purchase Failed.\"", o);
 				Assert.Contains("cashLab label=\"1\"", o);
 				Assert.Contains("userCoin label=\"150\"", o);
-				Assert.Contains("8001 label=\"1\"", o);
+				Assert.Matches("countLab label=\"6\"\n.*\n.*priceLab label=\"12\"", o);
+				Assert.Contains("8001 label=\"6\"", o);
+				Assert.Equal(2, Regex.Matches(o, "play 37_Purchase successful").Count);
 			}
 		}
 
@@ -50,12 +53,12 @@ namespace Game.Tests
 		{
 			using (var h = new Harness())
 			{
-				string o = Play(h, "{\"coin\":100,\"userItems\":[{\"itemId\":3000,\"count\":2},{\"itemId\":3001,\"count\":1},{\"itemId\":3002,\"count\":1},{\"itemId\":3003,\"count\":1}]}",
+				string o = Play(h, "{\"coin\":100,\"userItems\":[{\"itemId\":3000,\"count\":2},{\"itemId\":3001,\"count\":1},{\"itemId\":3002,\"count\":1},{\"itemId\":3003,\"count\":1},{\"itemId\":3004,\"count\":1}]}",
 					Menu + "click UI_UIMenu/collectionObject\nwait 1\nshow UI_UICollectionItem/item1Object\nclick tradeObject/Trade\nwait 1\nclick tipObject/okObject\nwait 1\n"
-					+ "show UI_UICollectionItem/levelLab\nclick UI_UICollectionItem/item1Object\nwait 1\nclick tipObject/okObject\nwait 1\nshow UI_UICollectionItem/item1Object\nshow UI_UIMain/userCoin\n");
+					+ "show UI_UICollectionItem/levelLab\nclick UI_UICollectionItem/item1Object 2\nwait 1\nclick tipObject/okObject\nwait 1\nshow UI_UICollection\nshow UI_UIMain/userCoin\n");
 				Assert.Contains("item1Object label=\"2\" sprite=3000", o);
 				Assert.Contains("levelLab label=\"Lv.1\"", o);
-				Assert.Contains("item1Object label=\"0\" sprite=3000", o);
+				Assert.Matches("item1Object label=\"1\" sprite=3000\n(.|\n)*item1Object label=\"0\" sprite=3004", o);
 				Assert.Contains("userCoin label=\"106\"", o);
 			}
 		}

@@ -83,13 +83,16 @@ namespace Game.Tests
 		{
 			using (var h = new Harness())
 			{
-				Save(h, "\"userItems\":[{\"itemId\":8008,\"count\":2}]");
-				string open = "click UI_UIMain/powerupObject\nwait 1\nshow UI_UIPowerup/skillObject\n";
-				string o = h.Play(Harness.Boot + open + "click UI_UIPowerup/skillObject/8008\nwait 2\nshow UI_UIMain\n" + open + "click UI_UIPowerup/skillObject/8000\nwait 1\nshow UI_UIShop\n");
+				// One coin on the board, under screen point (439, 719) of the camera above it.
+				Save(h, "\"userItems\":[{\"itemId\":8008,\"count\":2},{\"itemId\":8000,\"count\":1}],\"userPusherCoins\":[{\"p_x\":1,\"p_z\":-3}]");
+				string open = "click UI_UIMain/powerupObject\nwait 1\nshow UI_UIPowerup/skillObject\n", spider = open + "click UI_UIPowerup/skillObject/8000\nwait 1\n";
+				string o = h.Play(Harness.Boot + open + "click UI_UIPowerup/skillObject/8008\nwait 2\nshow UI_UIMain\n" + spider
+					+ "tap 439 719\nwait 4\nshow Model_Claw\nwait 4\nshow\ntap 360 300\nwait 0.1\nshow Prefab_Bullet_bullet_1\n" + spider + "show UI_UIShop\n");
 				Assert.Contains("skillObject/8008 label=\"2\"", o);
 				Assert.Contains("UI_UIUsingPowerup/icon sprite=8008", o);
 				Assert.Matches("UI_UIUsingPowerup/time label=\"00:5[0-9]\"", o);
 				Assert.Contains("skillObject/8008 label=\"1\"", o);
+				Assert.Matches("Model_Claw/Coin_Coin\n(.|\n)*\nCoin_Coin\n(.|\n)*> show Prefab_Bullet_bullet_1\nPrefab_Bullet_bullet_1\n", o);
 				Assert.Contains("UI_UIShop/content3Object", o);
 			}
 		}
