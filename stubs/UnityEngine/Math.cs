@@ -206,9 +206,9 @@ namespace UnityEngine
 		public static RaycastHit[] RaycastAll(Ray ray, float distance)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
-			foreach (GameObject root in Engine.Roots.ToArray())
+			foreach (GameObject root in Engine.Roots)
 				foreach (Collider c in root.GetComponentsInChildren<Collider>())
-					if (!c.destroyed && Hits(c, ray, distance)) hits.Add(new RaycastHit { collider = c });
+					if (Hits(c, ray, distance)) hits.Add(new RaycastHit { collider = c });
 			return hits.ToArray();
 		}
 
