@@ -144,9 +144,8 @@ public class BundleManager
             }
 
             _configXML = newdoc;
-            // The new config is saved before the bundles load, so it can describe bundles that are
-            // not yet on disk if a download fails.
-            newdoc.Save(path);
+            // The new config is saved only once every bundle has loaded (_bundlesinitOver), so a
+            // failed download is fetched again on the next start.
             _startLoadBundles();
         }
 
@@ -309,6 +308,7 @@ public class BundleManager
             _bLoader.ErrorCallback = null;
             _bLoader.destroy();
             _bLoader = null;
+            _configXML.Save(_localPath + _bundleConfigName + XML_EXTENTION);
 
             // ResManager must receive the config before CallBack(true), since callers may request
             // assets straight away.

@@ -216,8 +216,8 @@ public class Entrance : UBehaviour {
     }
     
     /// <summary>
-    /// Runs once per LoadGame, before GameController exists, to stamp the version and count the
-    /// login.
+    /// Runs in the first LoadGame, before GameController exists, to stamp the version and count
+    /// the login.
     /// </summary>
     private void UpdateUserData()
     {
@@ -244,10 +244,11 @@ public class Entrance : UBehaviour {
 
 	private void LoadGame(object obj)
 	{
-        UpdateUserData();
-		// Guard so a second LoadGame call does not add a second GameController or preload again.
+		// Guard so a second LoadGame call does not count the login again, add a second
+		// GameController or preload again.
 		if (gameObject.GetComponent<GameController>() == null)
         {
+            UpdateUserData();
             gameObject.AddComponent<GameController>();
             DordeTix.Create("load-OK");
             UIGameRoot.PreLoad();

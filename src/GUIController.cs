@@ -71,6 +71,22 @@ public class GUIController : UBehaviour {
 			{
 				topPanel = levelObject;
 			}
+			else if(jackpotObject != null)
+			{
+				topPanel = jackpotObject;
+			}
+			else if(powerupObject != null)
+			{
+				topPanel = powerupObject;
+			}
+			else if(bundleObject != null)
+			{
+				topPanel = bundleObject;
+			}
+			else if(welcomeObject != null)
+			{
+				topPanel = welcomeObject;
+			}
 			else if(shopObject != null)
 			{
 				topPanel = shopObject;
@@ -642,15 +658,13 @@ public class GUIController : UBehaviour {
 	//Bundle
 	public void OnBundleOpen()
 	{
-		// game_pause is sent before the old bundle is closed, so OnBundleClose does not resume
-		// play in between.
-		SendEvent("game_pause");
-		
 		if(bundleObject != null)
 		{
 			OnBundleClose();
 		}
 		
+		// Sent after the old bundle is closed, since that close may resume play.
+		SendEvent("game_pause");
 		bundleObject = UIGameRoot.Add("UI/UIBundle");
 		UIBundleView c = bundleObject.GetComponent<UIBundleView>();
 		c.Open();

@@ -96,17 +96,15 @@ public class Weapon : UBehaviour
         GameObject newBulletObj = CreateBullet(bulletName);
         BulletView bulletView = newBulletObj.GetComponent<BulletView>();
 
-        // Only a bullet without a BulletView gets its handler, name and speed set here. A bullet
-        // that already has one keeps the values it was given the first time, so a change to
-        // ArrowSpeed after that does not reach it.
+        // Only a bullet without a BulletView gets its handler and name set here; a pooled one
+        // keeps them. The speed is set on every fire, so a pooled bullet flies at ArrowSpeed too.
         if (bulletView == null)
         {
             bulletView = newBulletObj.AddComponent<BulletView>();
             bulletView.outOfRangeDel += DestroyBullet;
             bulletView.bulletName = bulletName;
-
-            bulletView.bulletSpeed = ArrowSpeed;
         }
+        bulletView.bulletSpeed = ArrowSpeed;
 
         // Maps the tap from screen pixels onto a launch x between -0.3 and 0.3. For example, x=750
         // on a 1000-wide screen gives (250/1000)*2*0.3 = 0.15.

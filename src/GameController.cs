@@ -1066,9 +1066,9 @@ if (AndroidNotificationManager.IsStartByNotification()) {
 	}
 	
 	private void _OnClockDrop(object obj){
-		// Picks a random skill from 8000 to 8010, since the upper bound is excluded. No item is
+		// Picks a random skill from 8000 to 8009, since the upper bound is excluded. No item is
 		// required.
-		UseSkill(UnityEngine.Random.Range(8000, 8011), false);
+		UseSkill(UnityEngine.Random.Range(8000, 8010), false);
 	}
 	
 	private void _UnlockMonsterByCash(object obj){

@@ -57,8 +57,9 @@ public class LoadingView : UIBase
 
         if (autoHide)
         {
-            // Coroutines started by name can be stopped by name in Hide. Showing again without
-            // hiding starts a second timer, and the first one may end earlier.
+            // Coroutines started by name can be stopped by name, so showing again restarts the
+            // timer, as Hide stops it.
+            StopCoroutine("AutoHide");
             StartCoroutine("AutoHide", autoHideTime);
         }
     }

@@ -144,7 +144,7 @@ public class Pusher : UBehaviour {
 
 			bool isCreateMeshCollider = true;
 			//如果超过 可创建的mesh最大数量， 则创建boxcollider
-			if(numMeshColliders > MAX_MESH_COLLIDERS) {
+			if(numMeshColliders >= MAX_MESH_COLLIDERS) {
 				isCreateMeshCollider = false;
 				
 			}
@@ -186,6 +186,9 @@ public class Pusher : UBehaviour {
 		int itemId = SpecialAbility.Instance.GetNewSpecialCoinId(type);
 		// An id of 0 means no special coin was rolled, and the normal coin stays where it is.
 		if(itemId > 0) {
+			if(coin.colliderGameObject.GetComponent<MeshCollider>() != null) {
+				numMeshColliders --;
+			}
 			coins.Remove(coin);
 			coin.Destroy();
 			CreateSpecialCoin(itemId, position);

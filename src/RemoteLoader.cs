@@ -198,6 +198,10 @@ public class RemoteLoader : MonoBehaviour
             stop();
             string msg = "Load item timeout: " + _url;
             ErrorCallback(msg);
+            if (autoRecycle)
+            {
+                destroy();
+            }
         }
     }
     #endregion

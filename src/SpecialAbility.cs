@@ -76,9 +76,9 @@ public class SpecialAbility : UBehaviour {
 	public int GetSpecialMonster() {
 		float limit = 1.0f;
 		float value = 0.0f;
-		// This uses ability 4, the same id as the jackpot threshold, with a base of 1.0 as the
-		// limit. With no ability, value stays 0 and nothing is ever returned.
-		AbilityVO ability = GameConfig.GetAbilityById(4);
+		// Ability 7 gives the chance, on a base of 1.0. With no ability, value stays 0 and
+		// nothing is ever returned.
+		AbilityVO ability = GameConfig.GetAbilityById(7);
 		UserAbility user_abi = Global.UserData.GetSpecAbilityById(ability.Id);
 		if(user_abi != null) {
 			value = ability.getExtraValueByLevel(user_abi.lv, limit);
@@ -200,9 +200,8 @@ public class SpecialAbility : UBehaviour {
 		
 		foreach (MonsterVO m in GameConfig.BossList ) {
 			if(isBossMonster(m) && Global.UserData.level >= m.UnlockLevel){
-				// A roll of 0 never selects an entry here, and skipped or high-level bosses can
-				// leave the result null.
-				if(rand < m.ShowRate && rand > 0){
+				// Skipped or high-level bosses can leave the result null.
+				if(rand < m.ShowRate){
 					if(Resources.Load("Prefab/Monster/monster_"+m.Id) == null) {
 						continue;
 					}

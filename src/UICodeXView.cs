@@ -29,7 +29,7 @@ public class UICodeXView : UIBase
     {
         base.Init();
         this.InitCashBar();
-        this.titleLab.text = Lang.Get("Attendance");
+        this.titleLab.text = Lang.Get("Codex");
         this.InitItem();
         this.MoveIn();
     }

@@ -23,6 +23,8 @@ public class UICollectionTipView : UIBase
 
     public GameObject okObject;
 
+    private string infoStr;
+
     private string info1Str;
 
     private string info2Str;
@@ -34,8 +36,9 @@ public class UICollectionTipView : UIBase
     public override void Init()
     {
         base.Init();
-        // The content2 label templates are kept once, because SetContent writes over those labels
-        // on each refresh.
+        // The label templates are kept once, because SetContent writes over those labels on each
+        // refresh.
+        this.infoStr = this.content1Object.transform.FindChild("Info").GetComponent<UILabel>().text;
         this.info1Str = this.content2Object.transform.FindChild("Info1").GetComponent<UILabel>().text;
         this.info2Str = this.content2Object.transform.FindChild("Info2").GetComponent<UILabel>().text;
         base.AddButtonMessage(this.okObject, "OnOkTap");
@@ -204,9 +207,7 @@ public class UICollectionTipView : UIBase
                 this.content2Object.SetActive(false);
                 this.content1Object.transform.FindChild("Icon").GetComponent<UISprite>().spriteName = this.itemId.ToString();
                 UILabel component = this.content1Object.transform.FindChild("Info").GetComponent<UILabel>();
-                // %name% is replaced in the label's current text, so once it has been replaced a
-                // later call finds no placeholder.
-                component.text = component.text.Replace("%name%", GameConfig.GetItemById(this.itemId).Name);
+                component.text = this.infoStr.Replace("%name%", GameConfig.GetItemById(this.itemId).Name);
                 return;
 
             case 2:

@@ -52,7 +52,7 @@ public class UICollectionVIew : UIBase
     public override void OnCloseTap()
     {
         base.OnCloseTap();
-        base.MoveOut();
+        this.MoveOut();
     }
     /// <summary>
     /// The tip panel is hidden as soon as the screen begins to slide out.

@@ -117,13 +117,14 @@ public class UIGameRoot : UBehaviour {
 	}
 
 	/// <summary>
-	/// Destroys the child but leaves its cacheTable entry behind.
+	/// Destroys the cached child and drops its cacheTable entry.
 	/// </summary>
 	public static void Remove(string name) 
 	{
 		Transform trans = Cache().FindChild(name);
 		if (trans != null)
 		{
+			cacheTable.Remove(name);
 			GameObject.Destroy(trans.gameObject);
 		}
 	}
@@ -134,6 +135,7 @@ public class UIGameRoot : UBehaviour {
 		int count = trans.childCount;
 		for (int i = count - 1;i >= 0;i--)
 		{
+			cacheTable.Remove(trans.GetChild(i).name);
 			GameObject.Destroy(trans.GetChild(i).gameObject);
 		}
 	}

@@ -165,8 +165,7 @@ public class UIMainView : UIBase
         usingPowerupObjectList.Add(obj);
     }
     /// <summary>
-    /// Rows below the removed one are moved up one slot by their stored index; the index field
-    /// itself is not changed here.
+    /// Rows below the removed one move up one slot, and their index with them.
     /// </summary>
     private void RemoveUsingPowerup(GameObject target)
     {
@@ -176,7 +175,8 @@ public class UIMainView : UIBase
             UIUsingPowerup pp = p.GetComponent<UIUsingPowerup>();
             if (pp.index > tt.index)
             {
-                 pp.localy = -(pp.index-1)* 60;
+                 pp.index--;
+                 pp.localy = -pp.index* 60;
             }
         }
         // List<int>.Remove drops the first matching id, which is this row's since ids are kept

@@ -53,7 +53,7 @@ namespace Game.Tests
 		{
 			using (var h = new Harness())
 			{
-				Assert.Contains("[app] quit", h.Play(Harness.Boot + "key Escape\nwait 1\nclick UI_UIConfirmExit/okObject\nwait 1\n"));
+				Assert.Contains("[app] quit", h.Play(Harness.Boot + "click UI_UIBundle/closeObject\nwait 1\nkey Escape\nwait 1\nclick UI_UIConfirmExit/okObject\nwait 1\n"));
 				Assert.Contains("\"loginTimes\":1", h.Saved());
 				Assert.DoesNotContain("loginTimes", File.ReadAllText(h.SaveFile));
 				Assert.True((int)h.Server.Users[Uid(h)]["totalOnlineTime"] > 8); // the exit's upload, not the one at 2 s

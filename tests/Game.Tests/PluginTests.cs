@@ -141,6 +141,22 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>A changed bundle whose download failed is fetched again on the next start.</summary>
+		[Fact]
+		public void Bundles_FailedDownloadIsRetried()
+		{
+			using (Rig r = new Rig())
+			{
+				r.Play();
+				string bundle = r.Dir + "served/Android/prefabs.unity3d";
+				File.WriteAllText(r.Dir + "served/bundleConfig.xml", "<root><bundle name=\"prefabs\" md5=\"changed\" /></root>");
+				File.Move(bundle, bundle + ".off");
+				Assert.Contains("bundles: error", r.Play());
+				File.Move(bundle + ".off", bundle);
+				Assert.Contains("Write file to", r.Play());
+			}
+		}
+
 		[Fact]
 		public void J28_Analytics()
 		{
