@@ -1,5 +1,5 @@
-// The start (stand-in for the Unity player): builds the scene the engine would load, runs frames,
-// feeds the input typed on stdin and prints the screen. See DESIGN.md "The start".
+// Stands in for the Unity player: builds the scene the engine would load, runs frames,
+// feeds the input typed on stdin and prints the screen.
 using System;
 using System.IO;
 using System.Linq;

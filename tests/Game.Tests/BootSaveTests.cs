@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>J1 boot and load, J2 restore from the server, J21 save and sync; and the rules under them.</summary>
+	/// <summary>Boot and load, restore from the server, save and sync; and the rules under them.</summary>
 	public class BootSaveTests
 	{
 		const string Hud = "show UI_UIMain\n";
@@ -17,7 +17,7 @@ namespace Game.Tests
 		static string Uid(Harness h) { return File.ReadAllText(Path.Combine(h.Data, "deviceUniqueIdentifier")); }
 
 		[Fact]
-		public void J1_BootLoadsTablesAndHud()
+		public void BootLoadsTablesAndHud()
 		{
 			using (var h = new Harness())
 			{
@@ -34,7 +34,7 @@ namespace Game.Tests
 		[Theory]
 		[InlineData("okObject", "1234")]
 		[InlineData("closeObject", "50")]
-		public void J2_RestoreFromServer(string button, string coin)
+		public void RestoreFromServer(string button, string coin)
 		{
 			using (var h = new Harness())
 			{
@@ -49,7 +49,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J21_ExitSavesAndUploads()
+		public void ExitSavesAndUploads()
 		{
 			using (var h = new Harness())
 			{

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Checklist, notices, settings, help and statistics (J14-J18).</summary>
+	/// <summary>Checklist, notices, settings, help and statistics.</summary>
 	public class MenuTests
 	{
 		const string Play = Harness.Boot + "click UI_UIBundle/closeObject\nwait 1\n";

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>J3 shoot, J4 hit, J5 pusher, J19 boss, J22 back key; then the rules they rest on.</summary>
+	/// <summary>Shoot, hit, pusher, boss, back key; then the rules they rest on.</summary>
 	public class PlayTests
 	{
 		const string Start = Harness.Boot + "click UI_UIBundle/closeObject\nwait 1\n";

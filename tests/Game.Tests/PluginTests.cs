@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Reminders, ads, billing and ad screens, asset bundles, analytics (J23-J28).</summary>
+	/// <summary>Reminders, ads, billing and ad screens, asset bundles, analytics.</summary>
 	public class PluginTests
 	{
 		static string InOrder(params string[] s) { return "(?s)" + string.Join(".*", s.Select(Regex.Escape)); }
@@ -32,7 +32,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J23_Reminders()
+		public void Reminders()
 		{
 			using (var h = new Harness())
 			{
@@ -43,7 +43,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J24_Ads()
+		public void Ads()
 		{
 			using (var h = new Harness())
 			{
@@ -54,7 +54,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J25_BillingScreen()
+		public void BillingScreen()
 		{
 			string[] b = { "Initialize IAB", "Buy Test Item", "Get Inventory Infos", "Show Inventory Info", "Buy Test Item", "Consume Test Item", "Show Purchase Logs" };
 			using (var h = new Harness())
@@ -63,7 +63,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J26_AdDemoScreen()
+		public void AdDemoScreen()
 		{
 			using (var h = new Harness())
 				Assert.Matches(InOrder("Banner\n[ads] AdMob banner requested: no ad received\n[ads] Chartboost", "banner hidden",
@@ -105,7 +105,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J27_Bundles()
+		public void Bundles()
 		{
 			using (Rig r = new Rig())
 			{
@@ -158,7 +158,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J28_Analytics()
+		public void Analytics()
 		{
 			using (var h = new Harness())
 			{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>J10-J13: shop, bundle offer, prizes, codex.</summary>
+	/// <summary>Shop, bundle offer, prizes, codex.</summary>
 	public class ShopTests
 	{
 		const string Menu = "click UI_UIMain/menuObject\nwait 1\n", Shop = "click UI_UIMain/shopObject\nwait 1\n";

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>J6-J9, J20: slot, jackpot and fortune wheels, power-ups, welcome back, coin refill.</summary>
+	/// <summary>Slot, jackpot and fortune wheels, power-ups, welcome back, coin refill.</summary>
 	public class WheelTests
 	{
 		static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -33,7 +33,7 @@ namespace Game.Tests
 			o.Split('\n').Count(l => l.Contains(name) && l.IndexOf('/', l.IndexOf(name) + name.Length) < 0);
 
 		[Fact]
-		public void J6_ThreeEqualSymbolsPayTheSlotTablesDrop()
+		public void ThreeEqualSymbolsPayTheSlotTablesDrop()
 		{
 			using (var h = new Harness())
 			{
@@ -48,7 +48,7 @@ namespace Game.Tests
 		[Theory]
 		[InlineData(100, "3")]
 		[InlineData(99, "0")]
-		public void J7_777WithTheFullBarSpinsTheJackpotWheel(int fullPoints, string arrows)
+		public void TripleSevenWithTheFullBarSpinsTheJackpotWheel(int fullPoints, string arrows)
 		{
 			using (var h = new Harness())
 			{
@@ -63,7 +63,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J8_FortuneWheelIsFreeOnANewDayThenCostsCash()
+		public void FortuneWheelIsFreeOnANewDayThenCostsCash()
 		{
 			using (var h = new Harness())
 			{
@@ -79,7 +79,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J9_PowerupUseTakesOneAndCountsDownOnTheHud()
+		public void PowerupUseTakesOneAndCountsDownOnTheHud()
 		{
 			using (var h = new Harness())
 			{
@@ -98,7 +98,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J20_WelcomeBackOfflineCoinsRefillAndFreeCoinsForRating()
+		public void WelcomeBackOfflineCoinsRefillAndFreeCoinsForRating()
 		{
 			using (var h = new Harness())
 			{
