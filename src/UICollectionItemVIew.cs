@@ -110,20 +110,20 @@ public class UICollectionItemVIew : UIBase
             int lv = userAbility2.lv + 1;
             // Set is how many of each of the four items the next level needs.
             int set = GameConfig.GetCollectionLevelByCollectionIdAndLevel(this.vo.Id, lv).Set;
-            int num = 0;
-            int num2 = 0;
-            // num adds up only the shortfalls; with set 3 and counts 5, 1, 3, 0 it comes to
+            int totalShortfall = 0;
+            int shortfall = 0;
+            // totalShortfall adds up only the shortfalls; with set 3 and counts 5, 1, 3, 0 it comes to
             // 0+2+0+3 = 5.
-            num2 = set - Global.UserData.GetuserItemByItemId(this.vo.Item1).count;
-            num += ((num2 > 0) ? num2 : 0);
-            num2 = set - Global.UserData.GetuserItemByItemId(this.vo.Item2).count;
-            num += ((num2 > 0) ? num2 : 0);
-            num2 = set - Global.UserData.GetuserItemByItemId(this.vo.Item3).count;
-            num += ((num2 > 0) ? num2 : 0);
-            num2 = set - Global.UserData.GetuserItemByItemId(this.vo.Item4).count;
-            num += ((num2 > 0) ? num2 : 0);
+            shortfall = set - Global.UserData.GetuserItemByItemId(this.vo.Item1).count;
+            totalShortfall += ((shortfall > 0) ? shortfall : 0);
+            shortfall = set - Global.UserData.GetuserItemByItemId(this.vo.Item2).count;
+            totalShortfall += ((shortfall > 0) ? shortfall : 0);
+            shortfall = set - Global.UserData.GetuserItemByItemId(this.vo.Item3).count;
+            totalShortfall += ((shortfall > 0) ? shortfall : 0);
+            shortfall = set - Global.UserData.GetuserItemByItemId(this.vo.Item4).count;
+            totalShortfall += ((shortfall > 0) ? shortfall : 0);
             // The level-up marker shows only when all four items have enough for the next level.
-            if (num > 0)
+            if (totalShortfall > 0)
             {
                 this.levelupObject.SetActive(false);
             }
