@@ -40,16 +40,16 @@ public class Weapon : UBehaviour
     {
         for (int i = 0; i < bulletList.Count; i++)
         {
-            GameObject obj = bulletList[i];
-            if (obj != null)
+            GameObject bullet = bulletList[i];
+            if (bullet != null)
             {
-                obj.GetComponent<BulletView>().Play();
+                bullet.GetComponent<BulletView>().Play();
             }
             else
             {
                 // Removing the null entry shifts later items down one slot, so i is stepped back
                 // to revisit the same index; without it the next bullet would be skipped.
-                bulletList.Remove(obj);
+                bulletList.Remove(bullet);
                 i--;
             }
         }
@@ -59,16 +59,16 @@ public class Weapon : UBehaviour
     {
         for (int i = 0; i < bulletList.Count; i++)
         {
-            GameObject obj = bulletList[i];
-            if (obj != null)
+            GameObject bullet = bulletList[i];
+            if (bullet != null)
             {
-                obj.GetComponent<BulletView>().Pause();
+                bullet.GetComponent<BulletView>().Pause();
             }
             else
             {
                 // Same as in Play: the index is stepped back after removal so no live bullet is
                 // skipped.
-                bulletList.Remove(obj);
+                bulletList.Remove(bullet);
                 i--;
             }
         }
@@ -87,11 +87,10 @@ public class Weapon : UBehaviour
         }
 
         //调整角度
-        Vector2 tmpVec = position;
         // The horizontal offset from screen centre, over screen height and scaled by 1.5, gives
         // the yaw in degrees. For example, on a 1000x800 screen a tap at x=900 gives
         // atan(400/800*1.5)=atan(0.75), about 36.9 degrees.
-        float angle = Mathf.Atan((tmpVec.x - Screen.width / 2) / Screen.height * 1.5f) / Mathf.PI * 180;
+        float angle = Mathf.Atan((position.x - Screen.width / 2) / Screen.height * 1.5f) / Mathf.PI * 180;
 
         GameObject newBulletObj = CreateBullet(bulletName);
         BulletView bulletView = newBulletObj.GetComponent<BulletView>();
@@ -181,11 +180,11 @@ public class Weapon : UBehaviour
     {
         bulletColliderParam = param;
 
-        foreach (GameObject obj in bulletList)
+        foreach (GameObject bullet in bulletList)
         {
-            if (obj != null)
+            if (bullet != null)
             {
-                obj.GetComponent<BulletView>().SetCollider(param);
+                bullet.GetComponent<BulletView>().SetCollider(param);
             }
         }
     }
@@ -1025,19 +1024,19 @@ public class UserVO
         nonces = new NonceVO();
 
         //添加所有新手解锁怪物
-        IEnumerable<MonsterVO> list = GameConfig.GetMonstersByUnlockLevel(1);
+        IEnumerable<MonsterVO> starterMonsters = GameConfig.GetMonstersByUnlockLevel(1);
 
-        foreach (var item in list)
+        foreach (var monster in starterMonsters)
         {
             // Builds a comma-separated id list with no leading comma. For example, ids 1 and 3
             // give "1,3". If no monster unlocks at level 1, unlockMonsters stays null.
             if (string.IsNullOrEmpty(unlockMonsters))
             {
-                unlockMonsters = item.Id.ToString();
+                unlockMonsters = monster.Id.ToString();
             }
             else
             {
-                unlockMonsters = unlockMonsters + "," + item.Id.ToString();
+                unlockMonsters = unlockMonsters + "," + monster.Id.ToString();
             }
         }
 
