@@ -1091,31 +1091,31 @@ public class UserVO
         Dictionary<int, int> dic = new Dictionary<int, int>();
         if (Global.UserData.userPowerups.triple7 > 0)
         {
-            dic.Add(8002, Global.UserData.userPowerups.triple7);
+            dic.Add(Powerup.Luck7, Global.UserData.userPowerups.triple7);
         }
         if (Global.UserData.userPowerups.wall > 0)
         {
-            dic.Add(8003, Global.UserData.userPowerups.wall);
+            dic.Add(Powerup.Wall, Global.UserData.userPowerups.wall);
         }
         if (Global.UserData.userPowerups.multiplier > 0)
         {
-            dic.Add(8004, Global.UserData.userPowerups.multiplier);
+            dic.Add(Powerup.Multiplier, Global.UserData.userPowerups.multiplier);
         }
         if (Global.UserData.userPowerups.attackBoost > 0)
         {
-            dic.Add(8005, Global.UserData.userPowerups.attackBoost);
+            dic.Add(Powerup.AttackBoost, Global.UserData.userPowerups.attackBoost);
         }
         if (Global.UserData.userPowerups.tripleshots > 0)
         {
-            dic.Add(8007, Global.UserData.userPowerups.tripleshots);
+            dic.Add(Powerup.Tripleshots, Global.UserData.userPowerups.tripleshots);
         }
         if (Global.UserData.userPowerups.unlimitedArrows > 0)
         {
-            dic.Add(8008, Global.UserData.userPowerups.unlimitedArrows);
+            dic.Add(Powerup.UnlimitedArrows, Global.UserData.userPowerups.unlimitedArrows);
         }
         if (Global.UserData.userPowerups.fastShot > 0)
         {
-            dic.Add(8009, Global.UserData.userPowerups.fastShot);
+            dic.Add(Powerup.FastShot, Global.UserData.userPowerups.fastShot);
         }
         return dic;
     }
