@@ -8,7 +8,7 @@ public class SpecialAbility : UBehaviour {
 	private static SpecialAbility instance;
 	
 	private bool isBossMonster(MonsterVO m) {
-		if(m.Type == 2) {
+		if(m.Type == (int)SlotType.BOSS) {
 			return true;
 		}
 		return false;
@@ -17,9 +17,9 @@ public class SpecialAbility : UBehaviour {
 	public static SpecialAbility Instance {
 		get {
 			if(instance == null) {
-				GameObject empty = GUIController.Instance.gameObject;
+				GameObject controllerObject = GUIController.Instance.gameObject;
 				// Created lazily on the GUIController object on first use.
-				instance = empty.AddComponent<SpecialAbility>();
+				instance = controllerObject.AddComponent<SpecialAbility>();
 			}
 			
 			return instance;
