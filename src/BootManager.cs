@@ -92,12 +92,11 @@ public class BootManager
                 Directory.CreateDirectory(LocalPath);
                 Debug.Log("Build the cache folder: \n" + LocalPath);
             }
-            UnityEngine.Object item = Resources.Load(CONFIG_PATH + _bootConfigName, typeof(TextAsset));
-            if(item != null)
+            UnityEngine.Object configAsset = Resources.Load(CONFIG_PATH + _bootConfigName, typeof(TextAsset));
+            if(configAsset != null)
             {
                 XmlDocument doc = new XmlDocument();
-                string text = item.ToString();
-                doc.LoadXml(text);
+                doc.LoadXml(configAsset.ToString());
                 XmlNode root = doc.SelectSingleNode("root");
                 XmlNode serverPathNode = root.SelectSingleNode("server");
                 XmlNode bundlePathNode = root.SelectSingleNode("bundle");
