@@ -35,20 +35,20 @@ public class UICodeXView : UIBase
     }
     private void InitItem()
     {
-        UIDraggablePanel component = this.scrollListObject.GetComponent<UIDraggablePanel>();
+        UIDraggablePanel draggablePanel = this.scrollListObject.GetComponent<UIDraggablePanel>();
         List<MonsterVO> monstersOrderbyLevel = GameConfig.GetMonstersOrderbyLevel();
         for (int i = 0; i < monstersOrderbyLevel.Count; i++)
         {
             MonsterVO monsterVO = monstersOrderbyLevel[i];
-            GameObject gameObject = ResourceLoader.Instance.Get("UI/UICodeXItem");
-            gameObject.GetComponent<UIDragPanelContents>().draggablePanel = component;
-            gameObject.transform.parent = this.scrollListObject.transform;
+            GameObject itemObject = ResourceLoader.Instance.Get("UI/UICodeXItem");
+            itemObject.GetComponent<UIDragPanelContents>().draggablePanel = draggablePanel;
+            itemObject.transform.parent = this.scrollListObject.transform;
             // Rows are 160 units apart, starting at y 320; index 2 sits at 0.
-            gameObject.transform.localPosition = new Vector3(0f, 320f + (float)i * -160f, 0f);
-            gameObject.transform.localScale = Vector3.one;
-            GameObject gameObject2 = gameObject.transform.FindChild("Icon").gameObject;
-            gameObject2.GetComponent<UISprite>().spriteName = "S" + monsterVO.Id;          
-            GameObject gameObject3 = gameObject.transform.FindChild("Name").gameObject;
+            itemObject.transform.localPosition = new Vector3(0f, 320f + (float)i * -160f, 0f);
+            itemObject.transform.localScale = Vector3.one;
+            GameObject iconObject = itemObject.transform.FindChild("Icon").gameObject;
+            iconObject.GetComponent<UISprite>().spriteName = "S" + monsterVO.Id;          
+            GameObject nameObject = itemObject.transform.FindChild("Name").gameObject;
             // A monster is open if its id is in the comma-separated unlock list or the player
             // level has reached its UnlockLevel.
             if (UTools.InArray(monsterVO.Id.ToString(), Global.UserData.unlockMonsters.Split(new char[]
@@ -56,28 +56,28 @@ public class UICodeXView : UIBase
 				','
 			})) || monsterVO.UnlockLevel <= Global.UserData.level)
             {
-                GameObject gameObject4 = gameObject.transform.FindChild("Lock").gameObject;
+                GameObject lockObject = itemObject.transform.FindChild("Lock").gameObject;
                 // An alpha of 0 hides the lock sprite while keeping it in place.
-                gameObject4.GetComponent<UISprite>().color = new Color(1f, 1f, 1f, 0f);
-                gameObject3.GetComponent<UILabel>().text = monsterVO.Name;
-                GameObject gameObject5 = gameObject.transform.FindChild("Description").gameObject;
-                gameObject5.GetComponent<UILabel>().text = ((monsterVO.Description.Length <= 30) ? monsterVO.Description : monsterVO.Description.Substring(0, 30)) + "...";
-                gameObject.transform.FindChild("View").gameObject.SetActive(true);
-                gameObject.transform.FindChild("Unlock").gameObject.SetActive(false);
+                lockObject.GetComponent<UISprite>().color = new Color(1f, 1f, 1f, 0f);
+                nameObject.GetComponent<UILabel>().text = monsterVO.Name;
+                GameObject descriptionObject = itemObject.transform.FindChild("Description").gameObject;
+                descriptionObject.GetComponent<UILabel>().text = ((monsterVO.Description.Length <= 30) ? monsterVO.Description : monsterVO.Description.Substring(0, 30)) + "...";
+                itemObject.transform.FindChild("View").gameObject.SetActive(true);
+                itemObject.transform.FindChild("Unlock").gameObject.SetActive(false);
             }
             else
             {
-                gameObject3.GetComponent<UILabel>().text = "Level " + monsterVO.UnlockLevel + " to unlock!";
+                nameObject.GetComponent<UILabel>().text = "Level " + monsterVO.UnlockLevel + " to unlock!";
                 // Locked monsters show a black silhouette of their icon.
-                gameObject2.GetComponent<UISprite>().color = new Color(0f, 0f, 0f, 1f);
-                gameObject.transform.FindChild("View").gameObject.SetActive(false);
-                gameObject.transform.FindChild("Unlock").gameObject.SetActive(true);
+                iconObject.GetComponent<UISprite>().color = new Color(0f, 0f, 0f, 1f);
+                itemObject.transform.FindChild("View").gameObject.SetActive(false);
+                itemObject.transform.FindChild("Unlock").gameObject.SetActive(true);
             }
             // View and Unlock must be set active before Init, which reads unlockObject.activeSelf.
-            UICodeXItemView component2 = gameObject.GetComponent<UICodeXItemView>();
-            component2.viewDel += new UICodeXItemView.OnViewDelegate(this.OnView);
-            component2.monsterVO = monsterVO;
-            component2.Init();
+            UICodeXItemView itemView = itemObject.GetComponent<UICodeXItemView>();
+            itemView.viewDel += new UICodeXItemView.OnViewDelegate(this.OnView);
+            itemView.monsterVO = monsterVO;
+            itemView.Init();
         }
     }
     public override void OnCloseTap()
@@ -98,8 +98,8 @@ public class UICodeXView : UIBase
         // Each view tap makes a new popup and overwrites the field; only the last popup is
         // destroyed on close.
         this.popupViewObject = UIGameRoot.Add("UI/PopupCodeX");
-        PopupCodeXView component = this.popupViewObject.GetComponent<PopupCodeXView>();
-        component.monsterVO = vo;
-        component.Init();
+        PopupCodeXView popupView = this.popupViewObject.GetComponent<PopupCodeXView>();
+        popupView.monsterVO = vo;
+        popupView.Init();
     }
 }
