@@ -24,7 +24,7 @@ public class UICollectionVIew : UIBase
     }
     private void InitItem()
     {
-        UIDraggablePanel component = this.scrollListObject.GetComponent<UIDraggablePanel>();
+        UIDraggablePanel draggablePanel = this.scrollListObject.GetComponent<UIDraggablePanel>();
         for (int i = 0; i < GameConfig.CollectionList.Count; i++)
         {
             CollectionVO collectionVO = GameConfig.CollectionList[i];
@@ -34,19 +34,19 @@ public class UICollectionVIew : UIBase
             {
                 continue;
             }
-            GameObject gameObject = ResourceLoader.Instance.Get("UI/UICollectionItem");
-            gameObject.GetComponent<UIDragPanelContents>().draggablePanel = component;
-            gameObject.transform.parent = this.scrollListObject.transform;
-            gameObject.transform.localPosition = new Vector3(0f, 320f + (float)i * -160f, 0f);
-            gameObject.transform.localScale = Vector3.one;
-            UICollectionItemVIew component2 = gameObject.GetComponent<UICollectionItemVIew>();
-            component2.vo = collectionVO;
-            component2.tapItem1Del += new UICollectionItemVIew.OnTapDelegate(this.OnItemTap);
-            component2.tapItem2Del += new UICollectionItemVIew.OnTapDelegate(this.OnItemTap);
-            component2.tapItem3Del += new UICollectionItemVIew.OnTapDelegate(this.OnItemTap);
-            component2.tapItem4Del += new UICollectionItemVIew.OnTapDelegate(this.OnItemTap);
-            component2.tapTradeDel += new UICollectionItemVIew.OnTapDelegate(this.OnTradeTap);
-            component2.Init();
+            GameObject itemObject = ResourceLoader.Instance.Get("UI/UICollectionItem");
+            itemObject.GetComponent<UIDragPanelContents>().draggablePanel = draggablePanel;
+            itemObject.transform.parent = this.scrollListObject.transform;
+            itemObject.transform.localPosition = new Vector3(0f, 320f + (float)i * -160f, 0f);
+            itemObject.transform.localScale = Vector3.one;
+            UICollectionItemVIew itemView = itemObject.GetComponent<UICollectionItemVIew>();
+            itemView.vo = collectionVO;
+            itemView.tapItem1Del += new UICollectionItemVIew.OnTapDelegate(this.OnItemTap);
+            itemView.tapItem2Del += new UICollectionItemVIew.OnTapDelegate(this.OnItemTap);
+            itemView.tapItem3Del += new UICollectionItemVIew.OnTapDelegate(this.OnItemTap);
+            itemView.tapItem4Del += new UICollectionItemVIew.OnTapDelegate(this.OnItemTap);
+            itemView.tapTradeDel += new UICollectionItemVIew.OnTapDelegate(this.OnTradeTap);
+            itemView.Init();
         }
     }
     public override void OnCloseTap()
@@ -70,29 +70,29 @@ public class UICollectionVIew : UIBase
     public void OnItemTap(GameObject target, int itemId)
     {
         int count = Global.UserData.GetuserItemByItemId(itemId).count;
-        UICollectionTipView component = this.tipObject.GetComponent<UICollectionTipView>();
+        UICollectionTipView tipView = this.tipObject.GetComponent<UICollectionTipView>();
         // Tapping an item with none held opens no tip and closes a panel that is already open.
         if (count > 0)
         {
             this.tipObject.SetActive(true);
-            component.type = 1;
-            component.itemId = itemId;
-            component.targetObject = target;
-            component.Open();
+            tipView.type = 1;
+            tipView.itemId = itemId;
+            tipView.targetObject = target;
+            tipView.Open();
             return;
         }
         if (this.tipObject.activeSelf)
         {
-            component.MoveOut();
+            tipView.MoveOut();
         }
     }
     public void OnTradeTap(GameObject target, int collectionId)
     {
         this.tipObject.SetActive(true);
-        UICollectionTipView component = this.tipObject.GetComponent<UICollectionTipView>();
-        component.type = 2;
-        component.collectionId = collectionId;
-        component.targetObject = target;
-        component.Open();
+        UICollectionTipView tipView = this.tipObject.GetComponent<UICollectionTipView>();
+        tipView.type = 2;
+        tipView.collectionId = collectionId;
+        tipView.targetObject = target;
+        tipView.Open();
     }
 }
