@@ -128,12 +128,12 @@ public class UIMainView : UIBase
     {
         usingPowerupList = new List<int>();
         usingPowerupObjectList = new List<GameObject>();
-        Dictionary<int,int> list = Global.UserData.GetUserPowerupsTime();
+        Dictionary<int,int> powerupTimes = Global.UserData.GetUserPowerupsTime();
         int count = 0;
-        foreach (KeyValuePair<int, int> de in list) 
+        foreach (KeyValuePair<int, int> entry in powerupTimes) 
         {
             // Rows already active at start slide in one after another: 2.0s, 2.2s, 2.4s and so on.
-            AddUsingPowerup(de.Key,(float)count*0.2f+2.0f);
+            AddUsingPowerup(entry.Key,(float)count*0.2f+2.0f);
             count++;
         }
     }
@@ -152,36 +152,36 @@ public class UIMainView : UIBase
     /// </summary>
     private void AddUsingPowerup(int id,float delayTime)
     {
-        GameObject obj = CreateGameObject("UI/UIUsingPowerup");
-        obj.transform.parent = usingPowerupObject.transform;
-        obj.transform.localPosition = new Vector3(0,(-usingPowerupList.Count)*60,0) ;
-        obj.transform.localScale = Vector3.one;
-        UIUsingPowerup power = obj.GetComponent<UIUsingPowerup>();
+        GameObject row = CreateGameObject("UI/UIUsingPowerup");
+        row.transform.parent = usingPowerupObject.transform;
+        row.transform.localPosition = new Vector3(0,(-usingPowerupList.Count)*60,0) ;
+        row.transform.localScale = Vector3.one;
+        UIUsingPowerup power = row.GetComponent<UIUsingPowerup>();
         power.powerupId = id;
         power.delayMoveInTime = delayTime;
         power.index = usingPowerupList.Count;
         power.overDel += RemoveUsingPowerup;
         usingPowerupList.Add(id);
-        usingPowerupObjectList.Add(obj);
+        usingPowerupObjectList.Add(row);
     }
     /// <summary>
     /// Rows below the removed one move up one slot, and their index with them.
     /// </summary>
     private void RemoveUsingPowerup(GameObject target)
     {
-        UIUsingPowerup tt = target.GetComponent<UIUsingPowerup>();
+        UIUsingPowerup removedRow = target.GetComponent<UIUsingPowerup>();
         foreach (GameObject p in usingPowerupObjectList)
         {
-            UIUsingPowerup pp = p.GetComponent<UIUsingPowerup>();
-            if (pp.index > tt.index)
+            UIUsingPowerup row = p.GetComponent<UIUsingPowerup>();
+            if (row.index > removedRow.index)
             {
-                 pp.index--;
-                 pp.localy = -pp.index* 60;
+                 row.index--;
+                 row.localy = -row.index* 60;
             }
         }
         // List<int>.Remove drops the first matching id, which is this row's since ids are kept
         // unique.
-        usingPowerupList.Remove(tt.powerupId);
+        usingPowerupList.Remove(removedRow.powerupId);
         usingPowerupObjectList.Remove(target);
         Destroy(target);
     }
