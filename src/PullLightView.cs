@@ -15,8 +15,8 @@ public class PullLightView : UBehaviour {
 	
 	public void Open() {
 		PullFromCache();
-		tkTweenAlpha a = child.AddComponent<tkTweenAlpha>();
-		a.from = 0f; a.to = 1f; a.duration = 2f;
+		tkTweenAlpha fadeIn = child.AddComponent<tkTweenAlpha>();
+		fadeIn.from = 0f; fadeIn.to = 1f; fadeIn.duration = 2f;
 
 		// Runs for 2.5 s, matching the Close delay below, so the spin ends exactly when the object
 		// goes back to the cache.
