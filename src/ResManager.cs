@@ -128,8 +128,7 @@ public class ResManager
         #region -------bundle--------
         private static UnityEngine.Object _getBundleObject(string name, AssetBundle bundle, Type type)
         {
-            UnityEngine.Object item = bundle.Load(name, type);
-            return item;
+            return bundle.Load(name, type);
         }
 
         private static AssetBundle _getAssetsBundle(string itemName, string type)
