@@ -471,14 +471,14 @@ public static class GameConfig
                 // keep their defaults.
                 if (!string.IsNullOrEmpty(rewardItemStr) && !rewardItemStr.Equals("0"))
                 {
-                    string[] strArray = rewardItemStr.Split(',');
+                    string[] rewardParts = rewardItemStr.Split(',');
                     // A value with one part or three or more parts is skipped silently, and the
                     // item fields keep their defaults. A part that is not a whole number makes
                     // int.Parse throw.
-                    if (strArray.Length == 2)
+                    if (rewardParts.Length == 2)
                     {
-                        vo.rewardItem = int.Parse(strArray[0]);
-                        vo.rewardItemCount = int.Parse(strArray[1]);
+                        vo.rewardItem = int.Parse(rewardParts[0]);
+                        vo.rewardItemCount = int.Parse(rewardParts[1]);
                     }
                 }
 
@@ -499,11 +499,11 @@ public static class GameConfig
                 string rewardItemStr = itemData["RewardItem"].ToString();
                 if (!string.IsNullOrEmpty(rewardItemStr) && !rewardItemStr.Equals("0"))
                 {
-                    string[] strArray = rewardItemStr.Split(',');
-                    if (strArray.Length == 2)
+                    string[] rewardParts = rewardItemStr.Split(',');
+                    if (rewardParts.Length == 2)
                     {
-                        vo.rewardItem = int.Parse(strArray[0]);
-                        vo.rewardItemCount = int.Parse(strArray[1]);
+                        vo.rewardItem = int.Parse(rewardParts[0]);
+                        vo.rewardItemCount = int.Parse(rewardParts[1]);
                     }
                 }
                 LevelList.Add(vo);
