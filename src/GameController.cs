@@ -147,8 +147,8 @@ if (AndroidNotificationManager.IsStartByNotification()) {
 	}
 	
 	private void InitWeapon(){
-		GameObject obj = ResourceLoader.Instance.Get("Model/Weapon");
-		weapon = obj.AddComponent<Weapon>();
+		GameObject weaponObject = ResourceLoader.Instance.Get("Model/Weapon");
+		weapon = weaponObject.AddComponent<Weapon>();
 		weapon.Init();
 		weapon.fireDel += Fire;
 		weapon.bulletOutDel = BulletOutRange;
@@ -620,16 +620,16 @@ if (AndroidNotificationManager.IsStartByNotification()) {
 	
 	
 	private void AddCoinInGame(){		
-		float monsterInterval = SpecialAbility.Instance.GetNewOnOffLineTimeInterval(true);
+		float coinInterval = SpecialAbility.Instance.GetNewOnOffLineTimeInterval(true);
 		if(Global.UserData.coin < SpecialAbility.Instance.GetNewOnOffLineCoinLimit(true)){
 			// A last-refill time more than one interval in the future means the clock moved back,
 			// so it is reset to now.
-			if(Global.UserData.lastAddCoinTime > GameConfig.GetSystemTIme() + monsterInterval){	//time correction
+			if(Global.UserData.lastAddCoinTime > GameConfig.GetSystemTIme() + coinInterval){	//time correction
 				Global.UserData.lastAddCoinTime = GameConfig.GetSystemTIme();
 			}
 			// Seconds left until the next free coin; at zero or below, one coin is added and the
 			// timer restarts.
-			int time = Global.UserData.lastAddCoinTime + (int)monsterInterval - GameConfig.GetSystemTIme();
+			int time = Global.UserData.lastAddCoinTime + (int)coinInterval - GameConfig.GetSystemTIme();
 			if(time <= 0){
 				UpdateUserInfo(1,"coin");
 				Global.UserData.lastAddCoinTime = GameConfig.GetSystemTIme();
