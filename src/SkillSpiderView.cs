@@ -109,15 +109,15 @@ public class SkillSpiderView : UBehaviour
 
                     for (int i = hits.Length - 1; i > -1; i--)
                     {
-                        RaycastHit temp = hits[i];
+                        RaycastHit hit = hits[i];
 
-                        if (temp.transform.gameObject.tag.Equals("coin") || temp.transform.gameObject.tag.Equals("item"))
+                        if (hit.transform.gameObject.tag.Equals("coin") || hit.transform.gameObject.tag.Equals("item"))
                         {
                             userTap = true;
-                            targetObject = temp.transform.gameObject;
+                            targetObject = hit.transform.gameObject;
                             // The target is flattened to y = 0, so the claw heights below are
                             // absolute: 8 to hover, 5.3 to reach down.
-                            targetPosition = new Vector3(temp.transform.position.x, 0, temp.transform.position.z);
+                            targetPosition = new Vector3(hit.transform.position.x, 0, hit.transform.position.z);
                             StartCoroutine("MoveToPosition");
                             break;
                         }

@@ -137,17 +137,17 @@ public class UICoverView : UIBase
     }
     private IEnumerator LoadingAnimation()
     {
-        int dollNumber = 1;
+        int dotCount = 1;
         // The loading dots cycle through 2, 3, then 1 every 0.4 s until the bar is full.
         while (progress.sliderValue < 1f)
         {
-            dollNumber++;
-            if (dollNumber > 3)
+            dotCount++;
+            if (dotCount > 3)
             {
-                dollNumber = 1;
+                dotCount = 1;
             }
             string info = "Loading";
-            for (int i = 0; i < dollNumber; i++)
+            for (int i = 0; i < dotCount; i++)
             {
                 info += ".";
             }
