@@ -83,10 +83,9 @@ public class UIUsingPowerup : UIBase {
 			}
 		}
 				
-		int tempTime = powerupSecond;
 		time.text = UTime.ConvertInt2ShortTime(powerupSecond);
 		
-		if(tempTime == 0){
+		if(powerupSecond == 0){
 			CancelInvoke("Check");
 			MoveOut();
 			
