@@ -237,7 +237,7 @@ if (AndroidNotificationManager.IsStartByNotification()) {
 							// Continuous shooting and skill 8008 fire without using the clip.
 							// Otherwise each shot takes one bullet and schedules its own
 							// single-bullet Reload.
-							if(!Global.UserData.continuousShooting && !Global.UserData.UsingSkill(8008)){						
+							if(!Global.UserData.continuousShooting && !Global.UserData.UsingSkill(Powerup.UnlimitedArrows)){						
 								if(currentBullet > 0){
 									currentBullet--;
 									weapon.Fire(position);
@@ -443,7 +443,7 @@ if (AndroidNotificationManager.IsStartByNotification()) {
 							pusher.CreateItem(dropId, dropCount);
 							SendEvent("slot_item",dropId);
 							UnityFactory.Audio("7_item_win");
-						}else if(dropId == 8000 || dropId == 8001 || dropId == 8003){
+						}else if(dropId == Powerup.Spider || dropId == Powerup.Shake || dropId == Powerup.Wall){
 							pusher.CreateItem(dropId, dropCount);
 						}
 						break;
@@ -486,46 +486,46 @@ if (AndroidNotificationManager.IsStartByNotification()) {
 		}
 		if(result){
 			switch (id) {
-			case 8000:
+			case Powerup.Spider:
 				result = pusher.Spider();
 				useSkill = true;
 				break;
-			case 8001:
+			case Powerup.Shake:
 				result = pusher.Shock();
 				useSkill = true;
 				break;
-			case 8002:
+			case Powerup.Luck7:
 				// Timed power-ups add seconds to their counters, and ReducePowerupTime counts
 				// those seconds down.
 				print(Global.UserData.userPowerups.triple7);
 				Global.UserData.userPowerups.triple7 += 120;
 				GUIController.Instance.mainObject.GetComponent<UIMainView>().UpdateUsingPowerup(id);
 				break;
-			case 8003:
+			case Powerup.Wall:
 				Global.UserData.userPowerups.wall += 60 + SpecialAbility.Instance.GetNewWallUpTime();
 				GUIController.Instance.mainObject.GetComponent<UIMainView>().UpdateUsingPowerup(id);
 				break;
-			case 8004:
+			case Powerup.Multiplier:
 				Global.UserData.userPowerups.multiplier += 60;
 				GUIController.Instance.mainObject.GetComponent<UIMainView>().UpdateUsingPowerup(id);
 				break;
-			case 8005:
+			case Powerup.AttackBoost:
 				Global.UserData.userPowerups.attackBoost += 60;
 				GUIController.Instance.mainObject.GetComponent<UIMainView>().UpdateUsingPowerup(id);
 				break;
-			case 8006:
+			case Powerup.Doomsday:
 				StartCoroutine(arena.Doomsday());
 				break;
-			case 8007:
+			case Powerup.Tripleshots:
 				Global.UserData.userPowerups.tripleshots += 60;
 				GUIController.Instance.mainObject.GetComponent<UIMainView>().UpdateUsingPowerup(id);
 				break;
-			case 8008:
+			case Powerup.UnlimitedArrows:
 				Global.UserData.userPowerups.unlimitedArrows += 60;
 				GUIController.Instance.mainObject.GetComponent<UIMainView>().UpdateUsingPowerup(id);
 				GUIController.Instance.mainObject.GetComponent<UIMainView>().ResetClip();
 				break;
-			case 8009:
+			case Powerup.FastShot:
 				Global.UserData.userPowerups.fastShot += 60;
 				GUIController.Instance.mainObject.GetComponent<UIMainView>().UpdateUsingPowerup(id);
 				break;
@@ -660,7 +660,7 @@ if (AndroidNotificationManager.IsStartByNotification()) {
 			case CoinView.CoinType.Coin:
 				// Skill 8004 doubles only single-value coins. XP and earned totals still use the
 				// undoubled value.
-				if(value == 1 && Global.UserData.UsingSkill(8004)){
+				if(value == 1 && Global.UserData.UsingSkill(Powerup.Multiplier)){
 					UpdateUserInfo(value*2, "coin");
 					GUIController.Instance.mainObject.GetComponent<UIMainView>().DoubleCoin();
 				}else{
@@ -722,10 +722,10 @@ if (AndroidNotificationManager.IsStartByNotification()) {
 			}
 			if(itemId == 2005){
 				pusher.FullPush();
-			}else if(itemId == 8003){
+			}else if(itemId == Powerup.Wall){
 				Global.UserData.userPowerups.wall += 15 + SpecialAbility.Instance.GetNewWallUpTime();
 				GUIController.Instance.mainObject.GetComponent<UIMainView>().UpdateUsingPowerup(itemId);
-			}else if(itemId == 8000 || itemId == 8001){
+			}else if(itemId == Powerup.Spider || itemId == Powerup.Shake){
 				AddItem(itemId, 1);
 			}else if(itemId == 1001){
 				Global.UserData.cash ++;
@@ -820,7 +820,7 @@ if (AndroidNotificationManager.IsStartByNotification()) {
 		
 		yield return new WaitForSeconds(2f);//wall
 		Global.UserData.userPowerups.wall += Config.WALL_TIME + SpecialAbility.Instance.GetNewWallUpTime();
-		GUIController.Instance.mainObject.GetComponent<UIMainView>().UpdateUsingPowerup(8003);
+		GUIController.Instance.mainObject.GetComponent<UIMainView>().UpdateUsingPowerup(Powerup.Wall);
 
 		yield return new WaitForSeconds(5f);
 		UnlockMonster();		
@@ -1011,12 +1011,12 @@ if (AndroidNotificationManager.IsStartByNotification()) {
 	
 	private void _OnAddWallItem(object obj){
 		Global.UserData.userPowerups.wall += (int)obj + SpecialAbility.Instance.GetNewWallUpTime();
-		GUIController.Instance.mainObject.GetComponent<UIMainView>().UpdateUsingPowerup(8003);
+		GUIController.Instance.mainObject.GetComponent<UIMainView>().UpdateUsingPowerup(Powerup.Wall);
 	}
 	
 	private void _OnAdd777Time(object obj){
 		Global.UserData.userPowerups.triple7 += (int)obj;
-		GUIController.Instance.mainObject.GetComponent<UIMainView>().UpdateUsingPowerup(8002);
+		GUIController.Instance.mainObject.GetComponent<UIMainView>().UpdateUsingPowerup(Powerup.Luck7);
 	}
 	
 	void _OnCreateItem(object obj){

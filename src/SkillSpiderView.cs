@@ -239,9 +239,9 @@ public class SkillSpiderView : UBehaviour
 
         yield return new WaitForSeconds(1.0f);
 
-        // The callback has no null check and must be set before the claw starts; the id 8000 is
-        // passed as it stands.
-        skillOverDel(8000);
+        // The callback has no null check and must be set before the claw starts; the spider id
+        // (8000) is passed as it stands.
+        skillOverDel(Powerup.Spider);
         clawAnim.Stop();
 
         isUse = false;

@@ -57,25 +57,25 @@ public class UIUsingPowerup : UIBase {
 		int powerupSecond =0;
 		
 		switch(powerupId){
-			case 8002:{
+			case Powerup.Luck7:{
 				powerupSecond = Global.UserData.userPowerups.triple7;
 				break;
-			}case 8003:{
+			}case Powerup.Wall:{
 				powerupSecond = Global.UserData.userPowerups.wall;
 				break;
-			}case 8004:{
+			}case Powerup.Multiplier:{
 				powerupSecond = Global.UserData.userPowerups.multiplier;
 				break;
-			}case 8005:{
+			}case Powerup.AttackBoost:{
 				powerupSecond = Global.UserData.userPowerups.attackBoost;
 				break;
-			}case 8007:{
+			}case Powerup.Tripleshots:{
 				powerupSecond = Global.UserData.userPowerups.tripleshots;
 				break;
-			}case 8008:{
+			}case Powerup.UnlimitedArrows:{
 				powerupSecond = Global.UserData.userPowerups.unlimitedArrows;
 				break;
-			}case 8009:{
+			}case Powerup.FastShot:{
 				powerupSecond = Global.UserData.userPowerups.fastShot;
 				break;
 			}default:{
@@ -90,7 +90,7 @@ public class UIUsingPowerup : UIBase {
 			MoveOut();
 			
 			// When unlimited arrows ends, the main view's clip is reset.
-			if(powerupId == 8008) {
+			if(powerupId == Powerup.UnlimitedArrows) {
 				GUIController.Instance.mainObject.GetComponent<UIMainView>().ResetClip();
 			}
 		}
