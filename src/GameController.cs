@@ -325,7 +325,7 @@ if (AndroidNotificationManager.IsStartByNotification()) {
 		
 		pusher.CreateSliverCoin(model.KillCoin);
 		
-		if(model.Type == 2){
+		if(model.Type == (int)SlotType.BOSS){
 			SendEvent("kill_boss",model.Id);
 			if(!string.IsNullOrEmpty(model.KillItem) && model.KillItem != "0"){
 				// KillItem has the form "id,count|id,count"; an empty value or "0" means no item
@@ -855,7 +855,7 @@ if (AndroidNotificationManager.IsStartByNotification()) {
 	}
 	
 	private bool isBossMonster(MonsterVO m){
-		if(m.Type == 2){
+		if(m.Type == (int)SlotType.BOSS){
 			return true;
 		}
 		return false;
@@ -1075,7 +1075,7 @@ if (AndroidNotificationManager.IsStartByNotification()) {
 		MonsterVO model = (MonsterVO)obj;
 		AddMonsterToUserData(model.Id);
 		// Only type 1 monsters become the priority monster when unlocked with cash.
-		if(model.Type == 1){
+		if(model.Type == (int)SlotType.MONSTER){
 			arena.priorityMonster = model.Id;
 		}
 		arena.ResetUseMonster();
