@@ -99,7 +99,7 @@ public static class EventManager
 		// After dispatch the event's list is replaced by the listeners that were still alive, so
 		// destroyed ones are dropped here. Handlers must not add or remove listeners for this same
 		// event while it is being sent, because the list is being enumerated.
-		ArrayList markedForRemoval = new ArrayList();
+		ArrayList liveListeners = new ArrayList();
 		
 		foreach(UBehaviour listener in listeners)
 		{
@@ -109,10 +109,10 @@ public static class EventManager
 				
 			listener.HandleEvent(evt);
 			
-			markedForRemoval.Add(listener);
+			liveListeners.Add(listener);
 		}
 		
-		listenerTable[eventName] = markedForRemoval;
+		listenerTable[eventName] = liveListeners;
 		
 		return true;
 	}
