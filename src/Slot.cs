@@ -52,30 +52,30 @@ public class Slot : UBehaviour {
 		resultList = new Queue<string>();
 		
 		bool ifSpecial = false;
-		double myrand = Random.Range(0.0f, 1.0f);
+		double roll = Random.Range(0.0f, 1.0f);
 		IList<SlotVO> rateList = SpecialAbility.Instance.GetNewSlotRationList();
 		foreach(SlotVO item in rateList) {
 			// This is a cumulative pick: each Percentage is taken off the roll until one covers
 			// what is left. Rolls past the total fall through to a random mixed result.
-			if(myrand < item.Percentage) {
+			if(roll < item.Percentage) {
 				resultList.Enqueue(item.Id+","+item.Id+","+item.Id);
 				ifSpecial = true;
 				break;
 			}
 			else {
-				myrand -= item.Percentage;
+				roll -= item.Percentage;
 			}
 		}
 		
 		if(!ifSpecial) {
-			int random1, random2, random3;
+			int reel1, reel2, reel3;
 			// The exclusive upper bounds keep reel 1 in the lower half and reel 3 in the upper
 			// half, so these three rarely match.
-			random1 = Random.Range(1, GameConfig.SlotList.Count/2);
-			random2 = Random.Range(1, GameConfig.SlotList.Count);
-			random3 = Random.Range((GameConfig.SlotList.Count/2)+1, GameConfig.SlotList.Count);
+			reel1 = Random.Range(1, GameConfig.SlotList.Count/2);
+			reel2 = Random.Range(1, GameConfig.SlotList.Count);
+			reel3 = Random.Range((GameConfig.SlotList.Count/2)+1, GameConfig.SlotList.Count);
 			
-			resultList.Enqueue(random1+","+random2+","+random3);
+			resultList.Enqueue(reel1+","+reel2+","+reel3);
 		}
 	}
 	
