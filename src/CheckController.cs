@@ -197,89 +197,89 @@ public class CheckController : UBehaviour
 		// throws on an empty or non-numeric token, so an empty unlockMonsters string stops the
 		// whole method.
 		string[] unlockList = Global.UserData.unlockMonsters.Split(',');
-		foreach(string item in unlockList)
+		foreach(string token in unlockList)
 		{
-			int itemId = int.Parse(item);
+			int monsterId = int.Parse(token);
 			// Only ids 2,3,5,6,7,8,9,10,11 and 100,101,102 map to achievements 17 to 28; any other
 			// id is skipped.
-			if(itemId == 6)
+			if(monsterId == 6)
 			{
 				if (!CheckHasCompleted(17))
 				{
 					AddCheckToUserData(17);
 				}
 			}
-			else if(itemId == 100)
+			else if(monsterId == 100)
 			{
 				if (!CheckHasCompleted(18))
 				{
 					AddCheckToUserData(18);
 				}
 			}
-			else if(itemId == 5)
+			else if(monsterId == 5)
 			{
 				if (!CheckHasCompleted(19))
 				{
 					AddCheckToUserData(19);
 				}
 			}
-			else if(itemId == 2)
+			else if(monsterId == 2)
 			{
 				if (!CheckHasCompleted(20))
 				{
 					AddCheckToUserData(20);
 				}
 			}
-			else if(itemId == 7)
+			else if(monsterId == 7)
 			{
 				if (!CheckHasCompleted(21))
 				{
 					AddCheckToUserData(21);
 				}
 			}
-			else if(itemId == 101)
+			else if(monsterId == 101)
 			{
 				if (!CheckHasCompleted(22))
 				{
 					AddCheckToUserData(22);
 				}
 			}
-			else if(itemId == 3)
+			else if(monsterId == 3)
 			{
 				if (!CheckHasCompleted(23))
 				{
 					AddCheckToUserData(23);
 				}
 			}
-			else if(itemId == 9)
+			else if(monsterId == 9)
 			{
 				if (!CheckHasCompleted(24))
 				{
 					AddCheckToUserData(24);
 				}
 			}
-			else if(itemId == 10)
+			else if(monsterId == 10)
 			{
 				if (!CheckHasCompleted(25))
 				{
 					AddCheckToUserData(25);
 				}
 			}
-			else if(itemId == 8)
+			else if(monsterId == 8)
 			{
 				if (!CheckHasCompleted(26))
 				{
 					AddCheckToUserData(26);
 				}
 			}
-			else if(itemId == 11)
+			else if(monsterId == 11)
 			{
 				if (!CheckHasCompleted(27))
 				{
 					AddCheckToUserData(27);
 				}
 			}
-			else if(itemId == 102)
+			else if(monsterId == 102)
 			{
 				if (!CheckHasCompleted(28))
 				{
