@@ -24,12 +24,11 @@ public class UICheckView : UIBase
     }
     private void InitItem()
     {
-        UIDraggablePanel component = this.scrollListObject.GetComponent<UIDraggablePanel>();
+        UIDraggablePanel dragPanel = this.scrollListObject.GetComponent<UIDraggablePanel>();
         // Types run from 1 to 8, and each type takes one row, 160 units below the row before.
         for (int i = 1; i <= 8; i++)
         {
-            List<CheckVO> checkByType = GameConfig.GetCheckByType(i);
-            IEnumerator enumerator = checkByType.GetEnumerator();
+            IEnumerator enumerator = GameConfig.GetCheckByType(i).GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())
@@ -42,12 +41,12 @@ public class UICheckView : UIBase
 						','
 					})))
                     {
-                        GameObject gameObject = ResourceLoader.Instance.Get("UI/UICheckItem");
-                        gameObject.GetComponent<UIDragPanelContents>().draggablePanel = component;
-                        gameObject.transform.parent = this.scrollListObject.transform;
-                        gameObject.transform.localPosition = new Vector3(0f, 320f + (float)(i - 1) * -160f, 0f);
-                        gameObject.transform.localScale = Vector3.one;
-                        gameObject.GetComponentInChildren<UILabel>().text = checkVO.Description;
+                        GameObject itemObject = ResourceLoader.Instance.Get("UI/UICheckItem");
+                        itemObject.GetComponent<UIDragPanelContents>().draggablePanel = dragPanel;
+                        itemObject.transform.parent = this.scrollListObject.transform;
+                        itemObject.transform.localPosition = new Vector3(0f, 320f + (float)(i - 1) * -160f, 0f);
+                        itemObject.transform.localScale = Vector3.one;
+                        itemObject.GetComponentInChildren<UILabel>().text = checkVO.Description;
                         // This test is the same one that just failed, so within this branch the
                         // checkbox is never ticked.
                         if (UTools.InArray(checkVO.Id.ToString(), Global.UserData.completeCheckList.Split(new char[]
@@ -55,7 +54,7 @@ public class UICheckView : UIBase
 							','
 						})))
                         {
-                            gameObject.GetComponentInChildren<UICheckbox>().isChecked = true;
+                            itemObject.GetComponentInChildren<UICheckbox>().isChecked = true;
                         }
                         // Stops after the first open check of each type, so one type never adds
                         // more than one row.

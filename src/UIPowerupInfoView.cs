@@ -29,14 +29,14 @@ public class UIPowerupInfoView : UIBase {
         for (int i = 0; i < GameConfig.GetItemsByType("Powerup").Count; i++)
         {
             ItemVO data = GameConfig.GetItemsByType("Powerup")[i];
-            GameObject obj = ResourceLoader.Instance.Get("UI/UIPowerupItem");
-            obj.GetComponent<UIDragPanelContents>().draggablePanel = dragPanel;
-            obj.transform.parent = scrollListObject.transform;
-            obj.transform.localPosition = new Vector3(0, 320+i * -160, 0);
-            obj.transform.localScale = Vector3.one;
-            obj.transform.FindChild("Icon").GetComponent<UISprite>().spriteName = data.ItemId.ToString();
-            obj.transform.FindChild("Title").GetComponent<UILabel>().text = data.Name;
-            obj.transform.FindChild("Info").GetComponent<UILabel>().text = data.Description;
+            GameObject itemObject = ResourceLoader.Instance.Get("UI/UIPowerupItem");
+            itemObject.GetComponent<UIDragPanelContents>().draggablePanel = dragPanel;
+            itemObject.transform.parent = scrollListObject.transform;
+            itemObject.transform.localPosition = new Vector3(0, 320+i * -160, 0);
+            itemObject.transform.localScale = Vector3.one;
+            itemObject.transform.FindChild("Icon").GetComponent<UISprite>().spriteName = data.ItemId.ToString();
+            itemObject.transform.FindChild("Title").GetComponent<UILabel>().text = data.Name;
+            itemObject.transform.FindChild("Info").GetComponent<UILabel>().text = data.Description;
         
         }
     }
