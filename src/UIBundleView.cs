@@ -39,8 +39,8 @@ public class UIBundleView : UIBase
                     {
                         continue;
                     }
-                    UILabel component = this.btnObject.transform.FindChild("Count").GetComponent<UILabel>();
-                    component.text = googleSkuInfo.price;
+                    UILabel priceLabel = this.btnObject.transform.FindChild("Count").GetComponent<UILabel>();
+                    priceLabel.text = googleSkuInfo.price;
                     break;
                 }
             }
