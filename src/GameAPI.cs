@@ -187,10 +187,8 @@ public class GameAPI : API
         string mod = "user";
         string act = "writeLog";
 
-        LogVO l = new LogVO(log);
-
         // Fire-and-forget: with no callback, nothing is stored and the reply is ignored.
-        CallAPI(mod, act, JsonMapper.ToJson(l), null);
+        CallAPI(mod, act, JsonMapper.ToJson(new LogVO(log)), null);
     }
 
     public static void BuyItemByCash(int type, int count, int price, int targetId)
