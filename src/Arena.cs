@@ -104,7 +104,7 @@ public class Arena : UBehaviour
 			MonsterVO model = GameConfig.GetMonsterById(int.Parse(monsterCode[i]));
 			// Only type 1 (regular belt monsters) may spawn. A non-numeric entry in unlockMonsters
 			// throws here.
-			if (model.Type.Equals(1)) {
+			if (model.Type.Equals((int)SlotType.MONSTER)) {
 				availableMonster.Add(model.Id.ToString());
 			}
 		}
@@ -141,7 +141,7 @@ public class Arena : UBehaviour
 		MonsterVO model = GameConfig.GetMonsterById(newMonsterId);
 		// Forces a regular monster whenever the chosen id is not type 1, so the belt never spawns
 		// a boss.
-		if (model.Type != 1) {
+		if (model.Type != (int)SlotType.MONSTER) {
 			newMonsterId = 1;
 		}
 		
@@ -234,7 +234,7 @@ public class Arena : UBehaviour
 			MonsterView view = monsterGo.GetComponent<MonsterView>();
 			// Type 2 marks the boss. Bosses are never pooled, and clearing the boss restarts
 			// normal play.
-			if (view.monsterModel.MonsterModel.Type == 2) {//boss fight
+			if (view.monsterModel.MonsterModel.Type == (int)SlotType.BOSS) {//boss fight
 				if (bossView != null && bossView.monsterModel.currentHp > 0){
 					bossView.Destroy();
 				}
@@ -346,7 +346,7 @@ public class Arena : UBehaviour
 			Global.UserData.AddKillRecord(view.monsterModel.MonsterModel.Id);
 			// Only regular monsters count toward the daily kill tally and free their slot. A dead
 			// boss is cleaned up through its bossDeadDel callback.
-			if (view.monsterModel.MonsterModel.Type == 1) {//边上怪物类型
+			if (view.monsterModel.MonsterModel.Type == (int)SlotType.MONSTER) {//边上怪物类型
 				Global.UserData.dailyKillMonster ++;
 				CreatSpecialItemOrBoss(view);
 				monsterModelList[view.monsterIndex] = null;
