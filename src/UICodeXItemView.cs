@@ -54,16 +54,16 @@ public class UICodeXItemView : UIBase
         base.RemoveButtonMessage(this.unlockObject);
         this.unlockObject.SetActive(false);
         this.viewObject.SetActive(true);
-        GameObject gameObject = base.transform.FindChild("Icon").gameObject;
-        gameObject.GetComponent<UISprite>().color = new Color(1f, 1f, 1f, 1f);
-        GameObject gameObject2 = base.transform.FindChild("Name").gameObject;
-        GameObject gameObject3 = base.transform.FindChild("Lock").gameObject;
-        gameObject3.GetComponent<UISprite>().color = new Color(1f, 1f, 1f, 0f);
+        GameObject iconObject = base.transform.FindChild("Icon").gameObject;
+        iconObject.GetComponent<UISprite>().color = new Color(1f, 1f, 1f, 1f);
+        GameObject nameObject = base.transform.FindChild("Name").gameObject;
+        GameObject lockObject = base.transform.FindChild("Lock").gameObject;
+        lockObject.GetComponent<UISprite>().color = new Color(1f, 1f, 1f, 0f);
         
-        gameObject2.GetComponent<UILabel>().text = this.monsterVO.Name;
-        GameObject gameObject4 = base.transform.FindChild("Description").gameObject;
+        nameObject.GetComponent<UILabel>().text = this.monsterVO.Name;
+        GameObject descriptionObject = base.transform.FindChild("Description").gameObject;
         // Descriptions longer than 30 characters are cut to 30; "..." is appended in every case.
-        gameObject4.GetComponent<UILabel>().text = ((this.monsterVO.Description.Length <= 30) ? this.monsterVO.Description : this.monsterVO.Description.Substring(0, 30)) + "...";
+        descriptionObject.GetComponent<UILabel>().text = ((this.monsterVO.Description.Length <= 30) ? this.monsterVO.Description : this.monsterVO.Description.Substring(0, 30)) + "...";
         // Right after unlocking, the detail popup opens for the monster.
         this.OnViewTap();
     }
