@@ -83,23 +83,23 @@ public class UICollectionTipView : UIBase
         // Type 1: one item sells for 6 coins.
         if (this.content1Object.activeSelf)
         {
-            UserItemVO userItemVO = Global.UserData.GetuserItemByItemId(this.itemId);
-            if (userItemVO.count > 0)
+            UserItemVO userItem = Global.UserData.GetuserItemByItemId(this.itemId);
+            if (userItem.count > 0)
             {
-                userItemVO.count--;
-                global::Global.UserData.coin += 6;
-                this.targetObject.GetComponentInChildren<UILabel>().text = userItemVO.count.ToString();
+                userItem.count--;
+                Global.UserData.coin += 6;
+                this.targetObject.GetComponentInChildren<UILabel>().text = userItem.count.ToString();
                 base.SendEvent("update_user_info");
             }
             else
             {
-                global::GUIController.Instance.OnAlertOpen(Lang.Get("No Such Item"));
+                GUIController.Instance.OnAlertOpen(Lang.Get("No Such Item"));
             }
             // Entries whose count reaches zero are removed from userItems, including one found at
             // zero.
-            if (userItemVO.count <= 0)
+            if (userItem.count <= 0)
             {
-                Global.UserData.userItems.Remove(userItemVO);
+                Global.UserData.userItems.Remove(userItem);
             }
             return;
         }
@@ -107,9 +107,9 @@ public class UICollectionTipView : UIBase
         {
             return;
         }
-        AbilityVO abilityByCollection = GameConfig.GetAbilityByCollection(this.collectionId);
-        CollectionVO collectionById = GameConfig.GetCollectionById(this.collectionId);
-        UserAbility userAbility = Global.UserData.GetUserAbility(abilityByCollection.Id);
+        AbilityVO ability = GameConfig.GetAbilityByCollection(this.collectionId);
+        CollectionVO collection = GameConfig.GetCollectionById(this.collectionId);
+        UserAbility userAbility = Global.UserData.GetUserAbility(ability.Id);
         // The ability is already at max, so the tap does nothing.
         if (userAbility.lv >= 9)
         {
@@ -117,20 +117,20 @@ public class UICollectionTipView : UIBase
         }
         int lv = userAbility.lv + 1;
         int set = GameConfig.GetCollectionLevelByCollectionIdAndLevel(this.collectionId, lv).Set;
-        int num = 0;
-        int num2 = 0;
+        int price = 0;
+        int missing = 0;
         // Each missing item costs 2 cash; with set 3 and counts 3, 1, 0, 5 the cost is 2 ×
         // (0+2+3+0) = 10.
-        int num3 = 2;
-        num2 = set - Global.UserData.GetuserItemByItemId(collectionById.Item1).count;
-        num += num3 * ((num2 > 0) ? num2 : 0);
-        num2 = set - Global.UserData.GetuserItemByItemId(collectionById.Item2).count;
-        num += num3 * ((num2 > 0) ? num2 : 0);
-        num2 = set - Global.UserData.GetuserItemByItemId(collectionById.Item3).count;
-        num += num3 * ((num2 > 0) ? num2 : 0);
-        num2 = set - Global.UserData.GetuserItemByItemId(collectionById.Item4).count;
-        num += num3 * ((num2 > 0) ? num2 : 0);
-        if (Global.UserData.cash >= num)
+        int cashPerItem = 2;
+        missing = set - Global.UserData.GetuserItemByItemId(collection.Item1).count;
+        price += cashPerItem * ((missing > 0) ? missing : 0);
+        missing = set - Global.UserData.GetuserItemByItemId(collection.Item2).count;
+        price += cashPerItem * ((missing > 0) ? missing : 0);
+        missing = set - Global.UserData.GetuserItemByItemId(collection.Item3).count;
+        price += cashPerItem * ((missing > 0) ? missing : 0);
+        missing = set - Global.UserData.GetuserItemByItemId(collection.Item4).count;
+        price += cashPerItem * ((missing > 0) ? missing : 0);
+        if (Global.UserData.cash >= price)
         {
             // Level 0 means this UserAbility is not yet stored in userAbilities, so it is added
             // before being raised.
@@ -139,49 +139,49 @@ public class UICollectionTipView : UIBase
                 Global.UserData.userAbilities.Add(userAbility);
             }
             userAbility.lv++;
-            UserItemVO userItemVO2 = Global.UserData.GetuserItemByItemId(collectionById.Item1);
+            UserItemVO userItem1 = Global.UserData.GetuserItemByItemId(collection.Item1);
             // Items at or below set are removed from the list entirely instead of being left at
             // zero or below.
-            if (userItemVO2.count <= set)
+            if (userItem1.count <= set)
             {
-                Global.UserData.userItems.Remove(userItemVO2);
+                Global.UserData.userItems.Remove(userItem1);
             }
             else
             {
-                userItemVO2.count -= set;
+                userItem1.count -= set;
             }
-            UserItemVO userItemVO3 = Global.UserData.GetuserItemByItemId(collectionById.Item2);
-            if (userItemVO3.count <= set)
+            UserItemVO userItem2 = Global.UserData.GetuserItemByItemId(collection.Item2);
+            if (userItem2.count <= set)
             {
-                Global.UserData.userItems.Remove(userItemVO3);
-            }
-            else
-            {
-                userItemVO3.count -= set;
-            }
-            UserItemVO userItemVO4 = Global.UserData.GetuserItemByItemId(collectionById.Item3);
-            if (userItemVO4.count <= set)
-            {
-                Global.UserData.userItems.Remove(userItemVO4);
+                Global.UserData.userItems.Remove(userItem2);
             }
             else
             {
-                userItemVO4.count -= set;
+                userItem2.count -= set;
             }
-            UserItemVO userItemVO5 = Global.UserData.GetuserItemByItemId(collectionById.Item4);
-            if (userItemVO5.count <= set)
+            UserItemVO userItem3 = Global.UserData.GetuserItemByItemId(collection.Item3);
+            if (userItem3.count <= set)
             {
-                Global.UserData.userItems.Remove(userItemVO5);
+                Global.UserData.userItems.Remove(userItem3);
             }
             else
             {
-                userItemVO5.count -= set;
+                userItem3.count -= set;
+            }
+            UserItemVO userItem4 = Global.UserData.GetuserItemByItemId(collection.Item4);
+            if (userItem4.count <= set)
+            {
+                Global.UserData.userItems.Remove(userItem4);
+            }
+            else
+            {
+                userItem4.count -= set;
             }
             // Cash is charged and reported only when some items were missing.
-            if (num > 0)
+            if (price > 0)
             {
-                global::Global.UserData.cash -= num;
-                GameAPI.BuyItemByCash(3, 1, num, abilityByCollection.Id);
+                Global.UserData.cash -= price;
+                GameAPI.BuyItemByCash(3, 1, price, ability.Id);
             }
             // The row and this panel are redrawn because counts and the level have changed.
             this.targetObject.GetComponent<UICollectionItemVIew>().BindInfo();
@@ -192,7 +192,7 @@ public class UICollectionTipView : UIBase
             UnityFactory.Audio("36_levelup ability");
             return;
         }
-        global::GUIController.Instance.OnAlertOpen("Not enough cash.");
+        GUIController.Instance.OnAlertOpen("Not enough cash.");
     }
     /// <summary>
     /// Fills the panel for the current type; any type other than 1 or 2 leaves both contents as
@@ -206,60 +206,60 @@ public class UICollectionTipView : UIBase
                 this.content1Object.SetActive(true);
                 this.content2Object.SetActive(false);
                 this.content1Object.transform.FindChild("Icon").GetComponent<UISprite>().spriteName = this.itemId.ToString();
-                UILabel component = this.content1Object.transform.FindChild("Info").GetComponent<UILabel>();
-                component.text = this.infoStr.Replace("%name%", GameConfig.GetItemById(this.itemId).Name);
+                UILabel infoLab = this.content1Object.transform.FindChild("Info").GetComponent<UILabel>();
+                infoLab.text = this.infoStr.Replace("%name%", GameConfig.GetItemById(this.itemId).Name);
                 return;
 
             case 2:
                 this.content1Object.SetActive(false);
                 this.content2Object.SetActive(true);
                 {
-                    AbilityVO abilityByCollection = GameConfig.GetAbilityByCollection(this.collectionId);
-                    CollectionVO collectionById = GameConfig.GetCollectionById(this.collectionId);
-                    UserAbility userAbility = Global.UserData.GetUserAbility(abilityByCollection.Id);
-                    UILabel component2 = this.content2Object.transform.FindChild("Info1").GetComponent<UILabel>();
-                    UILabel component3 = this.content2Object.transform.FindChild("Info2").GetComponent<UILabel>();
-                    UISlider component4 = this.content2Object.transform.FindChild("Progress").GetComponent<UISlider>();
-                    UILabel component5 = this.content2Object.transform.FindChild("tips").GetComponent<UILabel>();
+                    AbilityVO ability = GameConfig.GetAbilityByCollection(this.collectionId);
+                    CollectionVO collection = GameConfig.GetCollectionById(this.collectionId);
+                    UserAbility userAbility = Global.UserData.GetUserAbility(ability.Id);
+                    UILabel info1Lab = this.content2Object.transform.FindChild("Info1").GetComponent<UILabel>();
+                    UILabel info2Lab = this.content2Object.transform.FindChild("Info2").GetComponent<UILabel>();
+                    UISlider progressSlider = this.content2Object.transform.FindChild("Progress").GetComponent<UISlider>();
+                    UILabel tipsLab = this.content2Object.transform.FindChild("tips").GetComponent<UILabel>();
                     // The progress bar shows the level out of 9.
-                    component4.sliderValue = (float)userAbility.lv / 9f;
-                    UILabel component6 = this.content2Object.transform.FindChild("Info").GetComponent<UILabel>();
-                    component6.text = abilityByCollection.Desc;
+                    progressSlider.sliderValue = (float)userAbility.lv / 9f;
+                    UILabel descLab = this.content2Object.transform.FindChild("Info").GetComponent<UILabel>();
+                    descLab.text = ability.Desc;
                     // At max the OK button is hidden so no further upgrade can be started.
                     if (userAbility.lv == 9)
                     {
                         this.okObject.SetActive(false);
-                        component2.text = "Max";
-                        component3.text = string.Empty;
-                        component5.text = string.Empty;
+                        info1Lab.text = "Max";
+                        info2Lab.text = string.Empty;
+                        tipsLab.text = string.Empty;
                         return;
                     }
                     this.okObject.SetActive(true);
                     int lv = userAbility.lv + 1;
                     int set = GameConfig.GetCollectionLevelByCollectionIdAndLevel(this.collectionId, lv).Set;
-                    int num = 0;
-                    int num2 = 0;
+                    int price = 0;
+                    int missing = 0;
                     // Same cost rule as OnOkTap, 2 cash for each missing item, so the displayed
                     // price matches the charge.
-                    int num3 = 2;
-                    num2 = set - Global.UserData.GetuserItemByItemId(collectionById.Item1).count;
-                    num += num3 * ((num2 > 0) ? num2 : 0);
-                    num2 = set - Global.UserData.GetuserItemByItemId(collectionById.Item2).count;
-                    num += num3 * ((num2 > 0) ? num2 : 0);
-                    num2 = set - Global.UserData.GetuserItemByItemId(collectionById.Item3).count;
-                    num += num3 * ((num2 > 0) ? num2 : 0);
-                    num2 = set - Global.UserData.GetuserItemByItemId(collectionById.Item4).count;
-                    num += num3 * ((num2 > 0) ? num2 : 0);
-                    component2.text = this.info1Str.Replace("%old%", userAbility.lv.ToString()).Replace("%new%", (userAbility.lv + 1).ToString());
-                    if (num > 0)
+                    int cashPerItem = 2;
+                    missing = set - Global.UserData.GetuserItemByItemId(collection.Item1).count;
+                    price += cashPerItem * ((missing > 0) ? missing : 0);
+                    missing = set - Global.UserData.GetuserItemByItemId(collection.Item2).count;
+                    price += cashPerItem * ((missing > 0) ? missing : 0);
+                    missing = set - Global.UserData.GetuserItemByItemId(collection.Item3).count;
+                    price += cashPerItem * ((missing > 0) ? missing : 0);
+                    missing = set - Global.UserData.GetuserItemByItemId(collection.Item4).count;
+                    price += cashPerItem * ((missing > 0) ? missing : 0);
+                    info1Lab.text = this.info1Str.Replace("%old%", userAbility.lv.ToString()).Replace("%new%", (userAbility.lv + 1).ToString());
+                    if (price > 0)
                     {
-                        component3.text = this.info2Str.Replace("%num%", num.ToString());
+                        info2Lab.text = this.info2Str.Replace("%num%", price.ToString());
                     }
                     else
                     {
-                        component3.text = string.Empty;
+                        info2Lab.text = string.Empty;
                     }
-                    component5.text = "Need [6CA6CD]" + (userAbility.lv + 1) + "[-] of each Laptop to upgrade";
+                    tipsLab.text = "Need [6CA6CD]" + (userAbility.lv + 1) + "[-] of each Laptop to upgrade";
                     return;
                 }
         }
