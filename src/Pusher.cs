@@ -171,8 +171,7 @@ public class Pusher : UBehaviour {
 	}
 	
 	public void RandomCreateSpecialCoin(int type) {
-		int num = coins.Count;
-		int index = Random.Range(0, num);
+		int index = Random.Range(0, coins.Count);
 		
 		// A pick of index 0 also covers the empty list, where Random.Range(0, 0) returns 0; the
 		// first coin is therefore never replaced.
@@ -222,56 +221,56 @@ public class Pusher : UBehaviour {
 		rigid.drag = Config.COIN_DRAG;
 		rigid.angularDrag = Config.COIN_ANGULARDRAG;
 		
-		CoinView c2 = cGO.AddComponent<CoinView>();
-		c2.coinFallDel += CoinFall;
+		CoinView coin = cGO.AddComponent<CoinView>();
+		coin.coinFallDel += CoinFall;
 		// The id sets the value and the kind of payout. 8000 and 8001 carry their own id as the
 		// value, and unknown ids keep CoinView's defaults.
 		switch (itemId)
 		{
 		case 6000:
-			c2.value = 3;
-			c2.coinType = CoinView.CoinType.Full;
+			coin.value = 3;
+			coin.coinType = CoinView.CoinType.Full;
 			break;
 		case 6001:
-			c2.value = 5;
-			c2.coinType = CoinView.CoinType.Full;
+			coin.value = 5;
+			coin.coinType = CoinView.CoinType.Full;
 			break;
 		case 6002:
-			c2.value = 10;
-			c2.coinType = CoinView.CoinType.Full;
+			coin.value = 10;
+			coin.coinType = CoinView.CoinType.Full;
 			break;
 		case 6003:
-			c2.value = 2;
-			c2.coinType = CoinView.CoinType.Coin;
+			coin.value = 2;
+			coin.coinType = CoinView.CoinType.Coin;
 			break;
 		case 6004:
-			c2.value = 5;
-			c2.coinType = CoinView.CoinType.Coin;
+			coin.value = 5;
+			coin.coinType = CoinView.CoinType.Coin;
 			break;
 		case 6005:
-			c2.value = 10;
-			c2.coinType = CoinView.CoinType.Coin;
+			coin.value = 10;
+			coin.coinType = CoinView.CoinType.Coin;
 			break;
 		case 6006:
-			c2.value = 5;
-			c2.coinType = CoinView.CoinType.XP;
+			coin.value = 5;
+			coin.coinType = CoinView.CoinType.XP;
 			break;
 		case 6007:
-			c2.value = 10;
-			c2.coinType = CoinView.CoinType.XP;
+			coin.value = 10;
+			coin.coinType = CoinView.CoinType.XP;
 			break;
 		case 6008:
-			c2.value = 30;
-			c2.coinType = CoinView.CoinType.XP;
+			coin.value = 30;
+			coin.coinType = CoinView.CoinType.XP;
 			break;
 		case 6009:
-			c2.value = 10;
-			c2.coinType = CoinView.CoinType.Coin;
+			coin.value = 10;
+			coin.coinType = CoinView.CoinType.Coin;
 			break;
-		case 8000:
-		case 8001:
-			c2.value = itemId;
-			c2.coinType = CoinView.CoinType.Skill;
+		case Powerup.Spider:
+		case Powerup.Shake:
+			coin.value = itemId;
+			coin.coinType = CoinView.CoinType.Skill;
 			break;
 		default:
 			break;
@@ -595,8 +594,8 @@ public class Pusher : UBehaviour {
 		yield return new WaitForSeconds(Config.PUSHER_SKOCK_TIME);
 		
 		box.transform.rotation = Quaternion.Euler(Vector3.zero);
-		// Reports the end of skill 8001 only after the shake time has passed.
-		SkillOver(8001);
+		// Reports the end of the Shake skill (8001) only after the shake time has passed.
+		SkillOver(Powerup.Shake);
 	}
 
 	public bool Spider() {
