@@ -68,11 +68,11 @@ public class UIBossWarningView : UIBase
         Destroy(tweener);
 
         line2Object.SetActive(true);
-        TweenPosition tween1 = line2Object.AddComponent<TweenPosition>();
-        tween1.from = new Vector3(649, -336, 0);
-        tween1.to = line2Object.transform.localPosition;
-        tween1.duration = 0.3f;
-        tween1.onFinished = OnLine2Finish;
+        TweenPosition tween2 = line2Object.AddComponent<TweenPosition>();
+        tween2.from = new Vector3(649, -336, 0);
+        tween2.to = line2Object.transform.localPosition;
+        tween2.duration = 0.3f;
+        tween2.onFinished = OnLine2Finish;
     }
 
     private void OnLine2Finish(UITweener tweener)
@@ -80,11 +80,11 @@ public class UIBossWarningView : UIBase
         Destroy(tweener);
 
         line3Object.SetActive(true);
-        TweenPosition tween1 = line3Object.AddComponent<TweenPosition>();
-        tween1.from = new Vector3(-561, 271, 0);
-        tween1.to = line3Object.transform.localPosition;
-        tween1.duration = 0.3f;
-        tween1.onFinished = OnLine3Finish;
+        TweenPosition tween3 = line3Object.AddComponent<TweenPosition>();
+        tween3.from = new Vector3(-561, 271, 0);
+        tween3.to = line3Object.transform.localPosition;
+        tween3.duration = 0.3f;
+        tween3.onFinished = OnLine3Finish;
     }
 
     private void OnLine3Finish(UITweener tweener)
@@ -92,11 +92,11 @@ public class UIBossWarningView : UIBase
         Destroy(tweener);
 
         line4Object.SetActive(true);
-        TweenPosition tween1 = line4Object.AddComponent<TweenPosition>();
-        tween1.from = new Vector3(584, 273, 0);
-        tween1.to = line4Object.transform.localPosition;
-        tween1.duration = 0.3f;
-        tween1.onFinished = OnLine4Finish;
+        TweenPosition tween4 = line4Object.AddComponent<TweenPosition>();
+        tween4.from = new Vector3(584, 273, 0);
+        tween4.to = line4Object.transform.localPosition;
+        tween4.duration = 0.3f;
+        tween4.onFinished = OnLine4Finish;
     }
 
     private void OnLine4Finish(UITweener tweener)

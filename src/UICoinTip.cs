@@ -28,8 +28,8 @@ public class UICoinTip : UBehaviour
         float onOfflineTimeInterval = SpecialAbility.Instance.GetNewOnOffLineTimeInterval(false);
         // The time left is the seconds per coin times the missing coins; at 10 s and 6 missing
         // coins the refill is 60 s from now.
-        DateTime dateTime = DateTime.Now.AddSeconds((double)(onOfflineTimeInterval * (float)(onOfflineCoinLimit - Global.UserData.coin)));
-        this.initStr = this.initStr.Replace("%num%", onOfflineCoinLimit.ToString()).Replace("%time%", dateTime.ToShortTimeString());
+        DateTime refillTime = DateTime.Now.AddSeconds((double)(onOfflineTimeInterval * (float)(onOfflineCoinLimit - Global.UserData.coin)));
+        this.initStr = this.initStr.Replace("%num%", onOfflineCoinLimit.ToString()).Replace("%time%", refillTime.ToShortTimeString());
         this.infoLab.text = this.initStr;
     }
 }

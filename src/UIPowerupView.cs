@@ -20,8 +20,8 @@ public class UIPowerupView : UIBase {
     {
         get 
         {
-            TweenPosition tt = bodyObject.GetComponent<TweenPosition>() as TweenPosition;
-            if(tt != null)
+            TweenPosition posTween = bodyObject.GetComponent<TweenPosition>() as TweenPosition;
+            if(posTween != null)
             {
                 return true;
             }
