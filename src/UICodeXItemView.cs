@@ -39,12 +39,13 @@ public class UICodeXItemView : UIBase
         // When cash is short, an alert is shown and nothing is spent or changed.
         if (Global.UserData.cash < this.monsterVO.UnlockCash)
         {
-            GUIController.Instance.OnAlertOpen("Not enough cash!");
+            global::GUIController guiController = global::GUIController.Instance;
+            guiController.OnAlertOpen("Not enough cash!");
             return;
         }
         // Cash is taken locally first, then the events refresh the bar and save, and the purchase
         // is reported.
-        Global.UserData.cash -= this.monsterVO.UnlockCash;
+        global::Global.UserData.cash -= this.monsterVO.UnlockCash;
         base.SendEvent(Events.UNLOCK_MONSTER_BY_CASH, this.monsterVO);
         base.SendEvent("update_user_info");
         base.SendEvent("save_user_data");
