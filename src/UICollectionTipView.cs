@@ -83,23 +83,23 @@ public class UICollectionTipView : UIBase
         // Type 1: one item sells for 6 coins.
         if (this.content1Object.activeSelf)
         {
-            UserItemVO userItem = Global.UserData.GetuserItemByItemId(this.itemId);
-            if (userItem.count > 0)
+            UserItemVO userItemVO = Global.UserData.GetuserItemByItemId(this.itemId);
+            if (userItemVO.count > 0)
             {
-                userItem.count--;
-                Global.UserData.coin += 6;
-                this.targetObject.GetComponentInChildren<UILabel>().text = userItem.count.ToString();
+                userItemVO.count--;
+                global::Global.UserData.coin += 6;
+                this.targetObject.GetComponentInChildren<UILabel>().text = userItemVO.count.ToString();
                 base.SendEvent("update_user_info");
             }
             else
             {
-                GUIController.Instance.OnAlertOpen(Lang.Get("No Such Item"));
+                global::GUIController.Instance.OnAlertOpen(Lang.Get("No Such Item"));
             }
             // Entries whose count reaches zero are removed from userItems, including one found at
             // zero.
-            if (userItem.count <= 0)
+            if (userItemVO.count <= 0)
             {
-                Global.UserData.userItems.Remove(userItem);
+                Global.UserData.userItems.Remove(userItemVO);
             }
             return;
         }
@@ -107,9 +107,9 @@ public class UICollectionTipView : UIBase
         {
             return;
         }
-        AbilityVO ability = GameConfig.GetAbilityByCollection(this.collectionId);
-        CollectionVO collection = GameConfig.GetCollectionById(this.collectionId);
-        UserAbility userAbility = Global.UserData.GetUserAbility(ability.Id);
+        AbilityVO abilityByCollection = GameConfig.GetAbilityByCollection(this.collectionId);
+        CollectionVO collectionById = GameConfig.GetCollectionById(this.collectionId);
+        UserAbility userAbility = Global.UserData.GetUserAbility(abilityByCollection.Id);
         // The ability is already at max, so the tap does nothing.
         if (userAbility.lv >= 9)
         {
@@ -117,20 +117,20 @@ public class UICollectionTipView : UIBase
         }
         int lv = userAbility.lv + 1;
         int set = GameConfig.GetCollectionLevelByCollectionIdAndLevel(this.collectionId, lv).Set;
-        int price = 0;
-        int missing = 0;
+        int num = 0;
+        int num2 = 0;
         // Each missing item costs 2 cash; with set 3 and counts 3, 1, 0, 5 the cost is 2 ×
         // (0+2+3+0) = 10.
-        int cashPerItem = 2;
-        missing = set - Global.UserData.GetuserItemByItemId(collection.Item1).count;
-        price += cashPerItem * ((missing > 0) ? missing : 0);
-        missing = set - Global.UserData.GetuserItemByItemId(collection.Item2).count;
-        price += cashPerItem * ((missing > 0) ? missing : 0);
-        missing = set - Global.UserData.GetuserItemByItemId(collection.Item3).count;
-        price += cashPerItem * ((missing > 0) ? missing : 0);
-        missing = set - Global.UserData.GetuserItemByItemId(collection.Item4).count;
-        price += cashPerItem * ((missing > 0) ? missing : 0);
-        if (Global.UserData.cash >= price)
+        int num3 = 2;
+        num2 = set - Global.UserData.GetuserItemByItemId(collectionById.Item1).count;
+        num += num3 * ((num2 > 0) ? num2 : 0);
+        num2 = set - Global.UserData.GetuserItemByItemId(collectionById.Item2).count;
+        num += num3 * ((num2 > 0) ? num2 : 0);
+        num2 = set - Global.UserData.GetuserItemByItemId(collectionById.Item3).count;
+        num += num3 * ((num2 > 0) ? num2 : 0);
+        num2 = set - Global.UserData.GetuserItemByItemId(collectionById.Item4).count;
+        num += num3 * ((num2 > 0) ? num2 : 0);
+        if (Global.UserData.cash >= num)
         {
             // Level 0 means this UserAbility is not yet stored in userAbilities, so it is added
             // before being raised.
@@ -139,49 +139,49 @@ public class UICollectionTipView : UIBase
                 Global.UserData.userAbilities.Add(userAbility);
             }
             userAbility.lv++;
-            UserItemVO userItem1 = Global.UserData.GetuserItemByItemId(collection.Item1);
+            UserItemVO userItemVO2 = Global.UserData.GetuserItemByItemId(collectionById.Item1);
             // Items at or below set are removed from the list entirely instead of being left at
             // zero or below.
-            if (userItem1.count <= set)
+            if (userItemVO2.count <= set)
             {
-                Global.UserData.userItems.Remove(userItem1);
+                Global.UserData.userItems.Remove(userItemVO2);
             }
             else
             {
-                userItem1.count -= set;
+                userItemVO2.count -= set;
             }
-            UserItemVO userItem2 = Global.UserData.GetuserItemByItemId(collection.Item2);
-            if (userItem2.count <= set)
+            UserItemVO userItemVO3 = Global.UserData.GetuserItemByItemId(collectionById.Item2);
+            if (userItemVO3.count <= set)
             {
-                Global.UserData.userItems.Remove(userItem2);
-            }
-            else
-            {
-                userItem2.count -= set;
-            }
-            UserItemVO userItem3 = Global.UserData.GetuserItemByItemId(collection.Item3);
-            if (userItem3.count <= set)
-            {
-                Global.UserData.userItems.Remove(userItem3);
+                Global.UserData.userItems.Remove(userItemVO3);
             }
             else
             {
-                userItem3.count -= set;
+                userItemVO3.count -= set;
             }
-            UserItemVO userItem4 = Global.UserData.GetuserItemByItemId(collection.Item4);
-            if (userItem4.count <= set)
+            UserItemVO userItemVO4 = Global.UserData.GetuserItemByItemId(collectionById.Item3);
+            if (userItemVO4.count <= set)
             {
-                Global.UserData.userItems.Remove(userItem4);
+                Global.UserData.userItems.Remove(userItemVO4);
             }
             else
             {
-                userItem4.count -= set;
+                userItemVO4.count -= set;
+            }
+            UserItemVO userItemVO5 = Global.UserData.GetuserItemByItemId(collectionById.Item4);
+            if (userItemVO5.count <= set)
+            {
+                Global.UserData.userItems.Remove(userItemVO5);
+            }
+            else
+            {
+                userItemVO5.count -= set;
             }
             // Cash is charged and reported only when some items were missing.
-            if (price > 0)
+            if (num > 0)
             {
-                Global.UserData.cash -= price;
-                GameAPI.BuyItemByCash(3, 1, price, ability.Id);
+                global::Global.UserData.cash -= num;
+                GameAPI.BuyItemByCash(3, 1, num, abilityByCollection.Id);
             }
             // The row and this panel are redrawn because counts and the level have changed.
             this.targetObject.GetComponent<UICollectionItemVIew>().BindInfo();
@@ -192,7 +192,7 @@ public class UICollectionTipView : UIBase
             UnityFactory.Audio("36_levelup ability");
             return;
         }
-        GUIController.Instance.OnAlertOpen("Not enough cash.");
+        global::GUIController.Instance.OnAlertOpen("Not enough cash.");
     }
     /// <summary>
     /// Fills the panel for the current type; any type other than 1 or 2 leaves both contents as
