@@ -77,7 +77,7 @@ public class ResManager
 
 
 
-        #region --------住有的--------
+        #region --------pool--------
 
         private static UnityEngine.Object _getPoolObject(string name, Type type)
         {
@@ -116,7 +116,7 @@ public class ResManager
         #endregion
 
 
-        #region ------婴物碣T------
+        #region ------local------
         private static UnityEngine.Object _getLocalObject(string name, Type type)
         {
             return Resources.Load(name, type);

@@ -171,7 +171,7 @@ public class UIBase : UBehaviour
                     tween.from = new Vector3(0, Screen.height, zIndex);
                     tween.to = new Vector3(0, 0, zIndex);
                     tween.duration = 0.4f;
-                    tween.onFinished += OnMonveInFilish;
+                    tween.onFinished += OnMoveInFinish;
                     break;
                 }
 
@@ -185,7 +185,7 @@ public class UIBase : UBehaviour
                     tween.from = Vector3.one * 0.01f;
                     tween.to = Vector3.one;
                     tween.duration = 0.3f;
-                    tween.onFinished += OnMonveInFilish;
+                    tween.onFinished += OnMoveInFinish;
                     break;
                 }
 
@@ -199,7 +199,7 @@ public class UIBase : UBehaviour
                     position.duration = 0.2f;
                     // Only the position tween reports completion; the alpha tweens just remove
                     // themselves.
-                    position.onFinished += OnMonveInFilish;
+                    position.onFinished += OnMoveInFinish;
 
                     // body
                     TweenAlpha bodyAlpha = target.AddComponent<TweenAlpha>();
@@ -250,10 +250,10 @@ public class UIBase : UBehaviour
     }
 
     /// <summary>
-    /// Raises the monve in filish event.
+    /// Raises the move in finish event.
     /// </summary>
     /// <param name="tweener">Tweener.</param>
-    protected virtual void OnMonveInFilish(UITweener tweener)
+    protected virtual void OnMoveInFinish(UITweener tweener)
     {
         Destroy(tweener);
     }

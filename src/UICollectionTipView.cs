@@ -58,7 +58,7 @@ public class UICollectionTipView : UIBase
         tweenPosition.from = new Vector3(0f, -400f, 0f);
         tweenPosition.to = new Vector3(0f, 0f, 0f);
         tweenPosition.duration = 0.3f;
-        tweenPosition.onFinished += new UITweener.OnFinished(this.OnMonveInFilish);
+        tweenPosition.onFinished += new UITweener.OnFinished(this.OnMoveInFinish);
     }
     public override void MoveOut(GameObject target)
     {

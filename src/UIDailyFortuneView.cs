@@ -308,8 +308,8 @@ public class UIDailyFortuneView : UIBase {
 	
 	
 	
-	protected override void OnMonveInFilish(UITweener tweener) {
-		base.OnMonveInFilish(tweener);
+	protected override void OnMoveInFinish(UITweener tweener) {
+		base.OnMoveInFinish(tweener);
 		
 		roleObject.SetActive(true);
 		

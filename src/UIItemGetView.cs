@@ -43,7 +43,7 @@ public class UIItemGetView : UIBase {
 		tp.from = new Vector3(0, -80, target.transform.localPosition.z);
 		tp.to = new Vector3(0, 175, target.transform.localPosition.z);
 		tp.duration = 0.3f;
-		tp.onFinished += OnMonveInFilish;
+		tp.onFinished += OnMoveInFinish;
 	}
 	
 	public override void MoveOut( GameObject target ){
@@ -54,9 +54,9 @@ public class UIItemGetView : UIBase {
 		tp.onFinished += OnMoveOutFinish;
 	}
 
-	protected override void OnMonveInFilish (UITweener tweener)
+	protected override void OnMoveInFinish (UITweener tweener)
 	{
-		base.OnMonveInFilish (tweener);
+		base.OnMoveInFinish (tweener);
 		
 		// Stays up for two seconds after sliding in before sliding out.
 		Invoke("WaitForMoveOut", 2);

@@ -41,7 +41,7 @@ public class UIItemLostView : UIBase {
 		tp.from = new Vector3(0, -80, target.transform.localPosition.z);
 		tp.to = new Vector3(0, 80, target.transform.localPosition.z);
 		tp.duration = 0.3f;
-		tp.onFinished += OnMonveInFilish;
+		tp.onFinished += OnMoveInFinish;
 	}
 	
 	public override void MoveOut( GameObject target ){
@@ -52,9 +52,9 @@ public class UIItemLostView : UIBase {
 		tp.onFinished += OnMoveOutFinish;
 	}
 	
-	protected override void OnMonveInFilish (UITweener tweener)
+	protected override void OnMoveInFinish (UITweener tweener)
 	{
-		base.OnMonveInFilish (tweener);
+		base.OnMoveInFinish (tweener);
 		
 		Invoke("WaitForMoveOut", 1.5f);
 	}

@@ -39,7 +39,7 @@ public class UINotifyCheckView : UIBase
         posTween.from = new Vector3(0, -80, target.transform.localPosition.z);
         posTween.to = new Vector3(0, 175, target.transform.localPosition.z);
         posTween.duration = 0.3f;
-        posTween.onFinished += OnMonveInFilish;
+        posTween.onFinished += OnMoveInFinish;
     }
 
     public override void MoveOut(GameObject target)
@@ -53,9 +53,9 @@ public class UINotifyCheckView : UIBase
     /// <summary>
     /// The auto-dismiss timer starts only once the slide-in has finished.
     /// </summary>
-    protected override void OnMonveInFilish(UITweener tweener)
+    protected override void OnMoveInFinish(UITweener tweener)
     {
-        base.OnMonveInFilish(tweener);
+        base.OnMoveInFinish(tweener);
         Invoke("WaitForMoveOut", 2f);
     }
 }

@@ -73,7 +73,7 @@ public class UIPowerupView : UIBase {
         posTween.from = Vector3.zero;
         posTween.to = new Vector3(-480, 0, 0);
         posTween.duration = 0.4f;
-        posTween.onFinished += OnMonveInFilish;
+        posTween.onFinished += OnMoveInFinish;
         // Hides the HUD power-up button while this panel is open.
         GUIController.Instance.mainObject.GetComponent<UIMainView>().powerupObject.SetActive(false);
     }

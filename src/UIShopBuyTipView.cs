@@ -50,7 +50,7 @@ public class UIShopBuyTipView : UIBase {
 		tp.from = new Vector3(0,-500,0);
 		tp.to = new Vector3(0,0,0);
 		tp.duration = 0.4f;
-		tp.onFinished += this.OnMonveInFilish;		
+		tp.onFinished += this.OnMoveInFinish;		
 	}
 	
 	public override void MoveOut(GameObject target){
@@ -62,7 +62,7 @@ public class UIShopBuyTipView : UIBase {
 		tp.onFinished += this.OnMoveOutFinish;
 	}	
 	
-	protected override void OnMonveInFilish(UITweener tweener){
+	protected override void OnMoveInFinish(UITweener tweener){
 		base.OnMoveOutFinish(tweener);
 	}
 	

@@ -34,7 +34,7 @@ public class UIUsingPowerup : UIBase {
 		tp.from = new Vector3(200f,-index*60,0);
 		tp.to = new Vector3(0f,-index*60,0);
 		tp.duration = 0.2f;
-		tp.onFinished += OnMonveInFilish;
+		tp.onFinished += OnMoveInFinish;
 	}
 	
 	public override void MoveOut(){
