@@ -87,13 +87,13 @@ public class UICollectionTipView : UIBase
             if (userItemVO.count > 0)
             {
                 userItemVO.count--;
-                global::Global.UserData.coin += 6;
+                Global.UserData.coin += 6;
                 this.targetObject.GetComponentInChildren<UILabel>().text = userItemVO.count.ToString();
                 base.SendEvent("update_user_info");
             }
             else
             {
-                global::GUIController.Instance.OnAlertOpen(Lang.Get("No Such Item"));
+                GUIController.Instance.OnAlertOpen(Lang.Get("No Such Item"));
             }
             // Entries whose count reaches zero are removed from userItems, including one found at
             // zero.
